@@ -1,0 +1,20 @@
+using System;
+using DG.Tweening.Core;
+using DG.Tweening.Core.Enums;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening
+{
+    public static class DOTweenAnimationExtensions
+    {
+        public static bool IsSameOrSubclassOf(this Type t, Type tBase)
+        {
+            // IsSubclassOf is false for the type itself and for interfaces, hence the equality
+            // test.
+            return t.IsSubclassOf(tBase) || t == tBase;
+        }
+
+
+    }
+}

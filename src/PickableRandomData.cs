@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// 随机备选对象时使用的参考数据
+/// </summary>
+[System.Serializable]
+public class PickableWeightData
+{
+    [HideInInspector]
+    public float _pickableWeight;
+    [HideInInspector]
+    public string _pickableName = string.Empty;
+
+}
+/// <summary>
+/// 随机备选数据
+/// </summary>
+[System.Serializable]
+public class PickableRandomData
+{
+    [HideInInspector]
+    public Vector3 _position = Vector3.zero;
+    [HideInInspector]
+    public List<PickableWeightData> _serializableCandidates = new List<PickableWeightData>();
+    /// <summary>
+    /// Shared by all instances and rebuilt lazily from the items folder.
+    /// </summary>
+    public static List<string> _selectablePrefabs = null;
+
+
+    public bool Contains(string pickableName)
+    {
+        for (int i = 0; i < _serializableCandidates.Count; i++)
+        {
+            if (_serializableCandidates[i]._pickableName == pickableName)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Names not in the list are ignored.
+    /// </summary>
+    public void SetWeight(string pickableName, float weight)
+    {
+        for (int i = 0; i < _serializableCandidates.Count; i++)
+        {
+            if (_serializableCandidates[i]._pickableName == pickableName)
+            {
+                _serializableCandidates[i]._pickableWeight = weight;
+                break;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Names without a prefab in the items folder are rejected; duplicates are not checked here, so
+    /// callers must check Contains first.
+    /// </summary>
+    public void Add(string pickableName, float weight)
+    {
+        FillInSelectable();
+        bool _found = false;
+        for (int i = 0; i < _selectablePrefabs.Count; i++)
+        {
+            if (pickableName == _selectablePrefabs[i])
+            {
+                _found = true;
+                break;
+            }
+        }
+        if (!_found)
+        {
+            DebugUtil.LogError(string.Format("试图添加Pickable {0}作为备选项，但是无法找到该项", pickableName));
+            return;
+        }
+        //不存在，添加到备选列表
+        PickableWeightData serializableCandidate = new PickableWeightData();
+        serializableCandidate._pickableName = pickableName;
+        serializableCandidate._pickableWeight = weight;
+        _serializableCandidates.Add(serializableCandidate);
+    }
+
+    public void Remove(string pickableName)
+    {
+
+        for (int i = 0; i < _serializableCandidates.Count; i++)
+        {
+            if (_serializableCandidates[i]._pickableName == pickableName)
+            {
+                // Only the first match is removed.
+                _serializableCandidates.RemoveAt(i);
+                break;
+            }
+        }
+    }
+
+    /// <summary>
+    /// 删除备选列表中已经不存在的Prefab
+    /// </summary>
+    public void RemoveInvalidCandidates()
+    {
+        FillInSelectable();
+        List<string> _deleteList = new List<string>();
+        for (int i = 0; i < _serializableCandidates.Count; i++)
+        {
+            string pickName = _serializableCandidates[i]._pickableName;
+            bool _prefabFound = false;
+            for (int k = 0; k < _selectablePrefabs.Count; k++)
+            {
+                if (pickName == _selectablePrefabs[k])
+                {
+                    _prefabFound = true;
+                    break;
+                }
+            }
+            // Names are gathered first and removed afterwards so the list isn't modified while it
+            // is scanned.
+            if (!_prefabFound)
+            {
+                _deleteList.Add(pickName);
+            }
+        }
+
+        for (int i = 0; i < _deleteList.Count; i++)
+        {
+            Remove(_deleteList[i]);
+            DebugUtil.Log(string.Format("{0}已不存在，将自动从备选列表删除", _deleteList[i]));
+        }
+    }
+
+    /// <summary>
+    /// 将可以选择的资源填入列表
+    /// </summary>
+    void FillInSelectable()
+    {
+        if (_selectablePrefabs == null)
+            _selectablePrefabs = new List<string>();
+
+        DirectoryInfo _find = new DirectoryInfo(Application.dataPath + "/Resources/items");
+        FileInfo[] files = _find.GetFiles();
+        // Assumes each prefab has exactly one .meta file, so the cache is rebuilt only when the
+        // file count over two differs from the cached count; a change that keeps the count the
+        // same is not picked up.
+        if (_selectablePrefabs.Count != files.Length / 2)
+        {
+            _selectablePrefabs.Clear();
+            for (int i = 0; i < files.Length; i++)
+            {
+                //遍历Prefabs文件夹，将可以作为备选的资源列出来
+                string name = files[i].Name;
+                if (name.Contains(".meta"))
+                    continue;
+
+                int prefabIndex = name.IndexOf(".prefab");
+                if (prefabIndex < 0)
+                    continue;
+
+                // Keeps the name before ".prefab", e.g. "Coin.prefab" becomes "Coin".
+                name = name.Substring(0, prefabIndex);
+                _selectablePrefabs.Add(name);
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets draw order once on Start: a canvas with override sorting for UI, or sortingOrder on every
+/// child renderer otherwise.
+/// </summary>
+public class UIDepth : MonoBehaviour {
+    public int order;
+    public bool isUI = true;
+    void Start () {
+        if(isUI)
+        {
+            Canvas c = GetComponent<Canvas>();
+            // A canvas is added when absent, because overrideSorting has no effect without one.
+            if (c == null)
+                c = gameObject.AddComponent<Canvas>();
+
+            c.overrideSorting = true;
+            c.sortingOrder =order;
+        }
+        else
+        {
+            Renderer[] r = GetComponentsInChildren<Renderer>();
+            foreach(Renderer rr in r)
+            {
+                rr.sortingOrder = order;
+            }
+        }
+	}
+}
