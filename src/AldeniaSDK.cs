@@ -45,7 +45,7 @@ public class AldeniaSDK
                 using (AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
                     mJavaClass.CallStatic("initAPIT", activity, appId, string.Empty);
-                    DebugUtil.Log(string.Format("{0}___InitSDK Successed, appId = {1}", TAG, appId));
+                    DortanorLog.Log(string.Format("{0}___InitSDK Successed, appId = {1}", TAG, appId));
                 }
             }
         }
@@ -98,7 +98,7 @@ public class AldeniaSDK
         {
             return;
         }
-        DebugUtil.Log(string.Format("{0}___onGotPackageListData = {1}", TAG, data));
+        DortanorLog.Log(string.Format("{0}___onGotPackageListData = {1}", TAG, data));
         try
         {
             JsonData json = JsonMapper.ToObject(data);
@@ -149,7 +149,7 @@ public class AldeniaSDK
             UIManager.Instance.ShowAlertTips("无效的操作！",false);
             return;
         }
-        DebugUtil.Log(string.Format("{0}___onGotCDKeyData = {1}", TAG, data));
+        DortanorLog.Log(string.Format("{0}___onGotCDKeyData = {1}", TAG, data));
         JsonData json = JsonMapper.ToObject(data);
         if (json["status"] + string.Empty == "0" || !json["data"].IsArray)
         {
@@ -175,7 +175,7 @@ public class AldeniaSDK
         {
             channelId = mJavaClass.CallStatic<string>("getChannelId");
         }
-        DebugUtil.Log(string.Format("{0}___channelId = {1}", TAG, channelId));
+        DortanorLog.Log(string.Format("{0}___channelId = {1}", TAG, channelId));
         return channelId;
     }
 
@@ -202,7 +202,7 @@ public class AldeniaSDK
             return;
         }
         this.mJavaClass.CallStatic("getAdPage");
-        DebugUtil.Log(string.Format("{0}___getAdPage", TAG));
+        DortanorLog.Log(string.Format("{0}___getAdPage", TAG));
     }
 
     //--------------排行榜相关接口--------------
@@ -224,14 +224,14 @@ public class AldeniaSDK
             UIManager.Instance.ShowAlertTips("即将上线，敬请期待！", false);
         }
 
-        DebugUtil.Log(string.Format("{0}___getActivityPage, result = {1}", TAG, isWork));
+        DortanorLog.Log(string.Format("{0}___getActivityPage, result = {1}", TAG, isWork));
     }
 
     //----------邮箱相关功能----------------
     public int GetUnReadMailCount()
     {
         int count = Application.platform == RuntimePlatform.Android ? this.mJavaClass.CallStatic<int>("getNeverReadMailNum") : 0;
-        DebugUtil.Log(string.Format("{0}___getNeverReadMailNum, count = {1}", TAG, count));
+        DortanorLog.Log(string.Format("{0}___getNeverReadMailNum, count = {1}", TAG, count));
         return count;
     }
 
@@ -242,7 +242,7 @@ public class AldeniaSDK
             return;
         }
         this.mJavaClass.CallStatic("getMailPage");
-        DebugUtil.Log(string.Format("{0}___getMailPage", TAG));
+        DortanorLog.Log(string.Format("{0}___getMailPage", TAG));
     }
 
 }

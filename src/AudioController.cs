@@ -297,7 +297,7 @@ public class AudioController: MonoBehaviour {
 		for (int i = 0 ; i< (int)AudioType.Max ; i++ ){
 			if (!audioName.ContainsKey ((AudioType)i)) {
 				
-				DebugUtil.Log (((AudioType)i)+"不存在");
+				DortanorLog.Log (((AudioType)i)+"不存在");
 				continue;
 			}
 			string name=audioName [(AudioType)i];

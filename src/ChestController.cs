@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using strTable;
 using System;
 /// <summary>
 /// 开宝箱表现

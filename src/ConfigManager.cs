@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using LanbeRa;
 using System;
+using LitJson;
 
 /// <summary>
 /// 游戏配置信息:包括
@@ -30,6 +31,8 @@ public class ConfigManager : MonoBehaviour
     private Dictionary<int, GiftData> giftConfigDict = new Dictionary<int, GiftData>();
 
     private Dictionary<string, ItemTipData> mItemTipDict = new Dictionary<string, ItemTipData>();
+
+    private Dictionary<int, PickableConfigData> pickableConfigDict = null;
 
     void Awake()
     {
@@ -159,6 +162,47 @@ public class ConfigManager : MonoBehaviour
         return levelUpDict[index];
     }
 
+    /// <summary>
+    /// Reads the level map stored under key, Resources/Maps/&lt;key&gt;.json (format at Map_Data);
+    /// false when there is none.
+    /// </summary>
+    public bool GetLevelMapJson(string key, out string json)
+    {
+        TextAsset ta = Resources.Load<TextAsset>("Maps/" + key);
+        if (ta == null)
+        {
+            DortanorLog.Error("Resources/Maps/" + key + "不存在");
+            json = null;
+            return false;
+        }
+        json = ta.text;
+        return true;
+    }
+
+    /// <summary>
+    /// 地图物品表, read on first use from Resources/Maps/Pickables.json, a list of rows:
+    /// [ { "staticId": 1, "prefab": "GoldSmall", "scoreRange": [50, 100] }, ... ]
+    /// prefab names the item prefab Resources/items/&lt;prefab&gt;; scoreRange is the lowest and
+    /// highest score an item of this row can give. An unknown id returns null.
+    /// </summary>
+    public PickableConfigData GetPickableConfig(int staticId)
+    {
+        if (pickableConfigDict == null)
+        {
+            pickableConfigDict = new Dictionary<int, PickableConfigData>();
+            JsonData rows = JsonMapper.ToObject(Resources.Load<TextAsset>("Maps/Pickables").text);
+            for (int i = 0; i < rows.Count; i++)
+            {
+                PickableConfigData data = new PickableConfigData();
+                data._staticId = (int)rows[i]["staticId"];
+                data._prefab = (string)rows[i]["prefab"];
+                data._scoreRange = new float[] { Map_Data.ToFloat(rows[i]["scoreRange"][0]), Map_Data.ToFloat(rows[i]["scoreRange"][1]) };
+                pickableConfigDict[data._staticId] = data;
+            }
+        }
+        return pickableConfigDict.ContainsKey(staticId) ? pickableConfigDict[staticId] : null;
+    }
+
     public PayCost GetPayConfig(ChargeID id)
     {
         int payid = (int)id;
@@ -269,6 +313,21 @@ public class ConfigManager : MonoBehaviour
     }
 }
 
+
+/// <summary>
+/// 地图物品表的一行（见ConfigManager.GetPickableConfig）
+/// </summary>
+public class PickableConfigData
+{
+    public int _staticId;
+
+    public string _prefab;
+
+    /// <summary>
+    /// 分数范围：[0] 最低分, [1] 最高分
+    /// </summary>
+    public float[] _scoreRange;
+}
 
 public class ItemTipData
 {

@@ -81,16 +81,16 @@ public class DataRecord
     {
         switch (type)
         {
-            case ItemType.幻魔:
-            case ItemType.盲僧:
-            case ItemType.劫:
-            case ItemType.寒冰:
-            case ItemType.牧神:
-            case ItemType.大炮:
+            case ItemType.熊二:
+            case ItemType.熊大力:
+            case ItemType.太空熊:
+            case ItemType.矿工强:
+            case ItemType.光头强:
+            case ItemType.熊大:
                 {
-                    // Role ids follow enum order starting at 1 from 幻魔, so the six role items must
+                    // Role ids follow enum order starting at 1 from 熊二, so the six role items must
                     // stay contiguous in ItemType.
-                    int roleId = (int)type - (int)ItemType.幻魔 + 1;
+                    int roleId = (int)type - (int)ItemType.熊二 + 1;
 
                     int lv = GetRoleLevel(roleId);
                     // A level below 0 marks a locked role; unlocking sets it to 0 and never lowers
@@ -99,9 +99,7 @@ public class DataRecord
                         SetRoleLevel(roleId, 0);
                     return 1;
                 }
-            case ItemType.元素法师:
-            case ItemType.剑术大师:
-            case ItemType.海洋法师:
+            case ItemType.太空熊满级:
                 {
                     int roleId = 3;
                     int lv = GetRoleLevel(roleId);

@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public enum PlayerStatus
 {
+    无状态,
     抓空,
     得分,
     下钩,

@@ -1,4 +1,3 @@
-using BN;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using DG.Tweening;
-using SimpleFramework;
 
 /// <summary>
 /// 游戏主流程控制

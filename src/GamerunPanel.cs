@@ -464,7 +464,7 @@ public class GamerunPanel : MonoBehaviour {
             }
         }
 
-        DebugUtil.Log("幸运草");
+        DortanorLog.Log("幸运草");
 
     }
 

@@ -26,7 +26,7 @@ public class GiftPanelBase : MonoBehaviour {
 	/// 设置礼包数据.
 	/// </summary>
 	/// <param name="type">Type.</param>
-	public void SetUp(GiftType type = GiftType.First)
+	public void SetUp(GiftType type = GiftType.FirstPay)
 	{
 		gifttype = type;
 

@@ -27,7 +27,7 @@ public class HookTrigger : MonoBehaviour
 
         if (pickable == null)
         {
-            DebugUtil.LogError(other.gameObject.name + "没有pickable脚本");
+            DortanorLog.Error(other.gameObject.name + "没有pickable脚本");
             return;
         }
 
@@ -73,7 +73,7 @@ public class HookTrigger : MonoBehaviour
                         AudioController.Instance.Play(AudioController.AudioType.yx_wpgz);
                     }
                 }
-                else if (pickable._pickableData._type == PickableType.全部垃圾)
+                else if (pickable._pickableData._type == PickableType.垃圾)
                 {
                     AudioController.Instance.Play(AudioController.AudioType.yx_laji);
                 }

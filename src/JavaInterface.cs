@@ -22,7 +22,7 @@ public class JavaInterface : MonoBehaviour
     public void handleResult(
         string result)
     {
-        DebugUtil.Log(string.Format("JavaInterface___result = {0}", result));
+        DortanorLog.Log(string.Format("JavaInterface___result = {0}", result));
 
         int res = int.Parse(result);
 
@@ -59,7 +59,7 @@ public class PaymentSDK
     {
         if (isCreated)
         {
-            DebugUtil.Log("PaymentSDK___init already");
+            DortanorLog.Log("PaymentSDK___init already");
             return;
         }
         isCreated = true;
@@ -79,7 +79,7 @@ public class PaymentSDK
     {
         if (isInit)
         {
-            DebugUtil.Log("PaymentSDK___init already");
+            DortanorLog.Log("PaymentSDK___init already");
             return;
         }
         isInit = true;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SimpleFramework;
 
 public class LoadingManager : MonoBehaviour
 {
@@ -30,7 +29,7 @@ public class LoadingManager : MonoBehaviour
         {
             if (MapManager.Instance != null && !MapManager.Instance.MapLoadingDone)
             {
-                DebugUtil.Log("Loading map: " + (0.5f + MapManager.Instance.MapLoadingProgress * 0.5f));
+                DortanorLog.Log("Loading map: " + (0.5f + MapManager.Instance.MapLoadingProgress * 0.5f));
                 // Map loading fills the second half of the bar: a map progress of 0.4 shows as 0.5
                 // + 0.2 = 0.7.
                 LoadingPanel.Instance.SetProgress(0.5f + MapManager.Instance.MapLoadingProgress * 0.5f);
@@ -40,7 +39,7 @@ public class LoadingManager : MonoBehaviour
         {
             if (MapRandom.Instance != null && !MapRandom.Instance.MapLoadingDone)
             {
-                DebugUtil.Log("Loading map: " + (0.5f + MapRandom.Instance.MapLoadingProgress * 0.5f));
+                DortanorLog.Log("Loading map: " + (0.5f + MapRandom.Instance.MapLoadingProgress * 0.5f));
                 LoadingPanel.Instance.SetProgress(0.5f + MapRandom.Instance.MapLoadingProgress * 0.5f);
             }
         }
@@ -170,7 +169,7 @@ public class LoadingManager : MonoBehaviour
         // Loading starts only when the scene named GameRunning is loaded.
         if (Application.loadedLevelName == "GameRunning")
         {
-            DebugUtil.Log("GameRunning Loaded");
+            DortanorLog.Log("GameRunning Loaded");
 
             if (UIManager.Instance.mTutorial)
             {

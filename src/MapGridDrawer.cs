@@ -77,7 +77,7 @@ public class MapGridDrawer : MonoBehaviour
             _canvas = transform.parent.GetComponent<Canvas>();
             if (_canvas == null)
             {
-                DebugUtil.LogError("MapGid父节点无Canvas组件");
+                DortanorLog.Error("MapGid父节点无Canvas组件");
                 return;
             }
             _canvasRect = _canvas.GetComponent<RectTransform>();

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using LitJson;
-using SimpleFramework;
 
 [System.Serializable]
 public class ChapterDisplayData

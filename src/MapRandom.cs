@@ -2,13 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public enum PickableType
-{
-    宝物,
-    垃圾,
-    道具,
-}
-
 [System.Serializable]
 public class PickableData
 {

@@ -1,42 +1,5 @@
 using UnityEngine;
 
-public enum ChargeID
-{
-    None,
-    /// <summary>
-    /// 求解脱
-    /// </summary>
-    Reset_0,
-    /// <summary>
-    /// 结算页 - 求解脱
-    /// </summary>
-    Reset_1,
-    /// <summary>
-    /// 钻石石 - 金额
-    /// </summary>
-    GainDiamond,
-    /// <summary>
-    /// 摄影
-    /// </summary>
-    Photography,
-    /// <summary>
-    /// 购买金币
-    /// </summary>
-    GainCoin,
-    /// <summary>
-    /// 获得钻石头盔
-    /// </summary>
-    ShopItemHelmet,
-    /// <summary>
-    /// 免费金币
-    /// </summary>
-    FreeCoin,
-    /// <summary>
-    /// 免费钻石
-    /// </summary>
-    FreeDiamond,
-}
-
 public class PaymentResultCode
 {
     public const int PAYMENT_SUCCESS = 1;
@@ -97,7 +60,7 @@ public class PaymentManager
         }
         else
         {
-            DebugUtil.Log("Pay___StartPayment, id = " + chargeId);
+            DortanorLog.Log("Pay___StartPayment, id = " + chargeId);
             PaymentSDK.getInstance().startPayment(chargeId);
         }
     }
@@ -108,7 +71,7 @@ public class PaymentManager
     /// </summary>
     public void onPaymentResult(int result)
     {
-        DebugUtil.Log("Pay___onPaymentResult, result = " + result);
+        DortanorLog.Log("Pay___onPaymentResult, result = " + result);
         if (mCallBack != null)
         {
 

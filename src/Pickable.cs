@@ -8,6 +8,14 @@ using UnityEngine.Audio;
 [ExecuteInEditMode]
 public class Pickable : MonoBehaviour {
 
+	/// <summary>
+	/// 分段得分方式：百分比取其中一段，总和取各段之和
+	/// </summary>
+	public enum PieceScoreType {
+		PERCENT,
+		SUM,
+	}
+
 	private SpriteRenderer _spriteRenderer;
 	public PickableData _pickableData;
 	private Image _image;

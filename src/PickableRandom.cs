@@ -31,17 +31,17 @@ public class PickableRandom : MonoBehaviour
         // Adds are rejected for an empty name, a duplicate, or a weight not above 0.
         if (string.IsNullOrEmpty(prefabName))
         {
-            DebugUtil.LogError("Pickable Name不可以为空");
+            DortanorLog.Error("Pickable Name不可以为空");
             return;
         }
         if (_randomData.Contains(prefabName))
         {
-            DebugUtil.LogError(string.Format("{0}已经存在", prefabName));
+            DortanorLog.Error(string.Format("{0}已经存在", prefabName));
             return;
         }
         if (weight <= 0)
         {
-            DebugUtil.LogError("概率权重必须大于0");
+            DortanorLog.Error("概率权重必须大于0");
             return;
         }
         _randomData.Add(prefabName, weight);
@@ -55,18 +55,18 @@ public class PickableRandom : MonoBehaviour
     {
         if (string.IsNullOrEmpty(prefabName))
         {
-            DebugUtil.LogError("Pickable Name不可以为空");
+            DortanorLog.Error("Pickable Name不可以为空");
             return;
         }
         if (!_randomData.Contains(prefabName))
         {
-            DebugUtil.LogError(string.Format("{0}不存在", prefabName));
+            DortanorLog.Error(string.Format("{0}不存在", prefabName));
             return;
         }
         // Weights must stay positive, the same rule as in AddCandidate.
         if (weight <= 0)
         {
-            DebugUtil.LogError("概率权重必须大于0");
+            DortanorLog.Error("概率权重必须大于0");
             return;
         }
         _randomData.SetWeight(prefabName, weight);
@@ -80,12 +80,12 @@ public class PickableRandom : MonoBehaviour
     {
         if (string.IsNullOrEmpty(prefabName))
         {
-            DebugUtil.LogError("Pickable Name不可以为空");
+            DortanorLog.Error("Pickable Name不可以为空");
             return;
         }
         if (!_randomData.Contains(prefabName))
         {
-            DebugUtil.LogError(string.Format("{0}不存在", prefabName));
+            DortanorLog.Error(string.Format("{0}不存在", prefabName));
             return;
         }
         _randomData.Remove(prefabName);

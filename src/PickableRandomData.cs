@@ -29,6 +29,15 @@ public class PickableRandomData
     /// </summary>
     public static List<string> _selectablePrefabs = null;
 
+    // 关卡地图中的物品数据，由Map_Data从地图json读入
+    public int staticId;            //物品表ID
+    public float x;                 //地图内坐标（像素）
+    public float y;
+    public float scale;             //尺寸倍数
+    public string throughType;      //"贯穿"为可穿透
+    public string pieceScoreType;   //"百分比"或"总和"
+    public int piecesInScore;       //分数分段数
+
 
     public bool Contains(string pickableName)
     {
@@ -75,7 +84,7 @@ public class PickableRandomData
         }
         if (!_found)
         {
-            DebugUtil.LogError(string.Format("试图添加Pickable {0}作为备选项，但是无法找到该项", pickableName));
+            DortanorLog.Error(string.Format("试图添加Pickable {0}作为备选项，但是无法找到该项", pickableName));
             return;
         }
         //不存在，添加到备选列表
@@ -129,7 +138,7 @@ public class PickableRandomData
         for (int i = 0; i < _deleteList.Count; i++)
         {
             Remove(_deleteList[i]);
-            DebugUtil.Log(string.Format("{0}已不存在，将自动从备选列表删除", _deleteList[i]));
+            DortanorLog.Log(string.Format("{0}已不存在，将自动从备选列表删除", _deleteList[i]));
         }
     }
 

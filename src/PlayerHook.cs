@@ -370,11 +370,11 @@ public class PlayerHook : MonoBehaviour
             if (EventSystem.current.currentSelectedGameObject == null)
             {
                 CatchStart(true);
-                DebugUtil.Log("当前没有触摸在UI上"); ;
+                DortanorLog.Log("当前没有触摸在UI上"); ;
             }
             else
             {
-                DebugUtil.Log("当前触摸在UI上"); ;
+                DortanorLog.Log("当前触摸在UI上"); ;
             }
         }
     }
@@ -680,12 +680,12 @@ public class PlayerHook : MonoBehaviour
     }
 
     /// <summary>
-    /// A bomb only works while reeling in a held item whose type is None; logicPause stops both a
-    /// second bomb and the game logic until the coroutine ends.
+    /// A bomb only works while reeling in a held ordinary item (trash or treasure, not a prop);
+    /// logicPause stops both a second bomb and the game logic until the coroutine ends.
     /// </summary>
     public void OnBomb()  //使用炸弹
     {
-        if (!isCatchBack || catchObj == null || (catchObj.GetComponent<Pickable>()._pickableData._type != ChangeType.None))
+        if (!isCatchBack || catchObj == null || (catchObj.GetComponent<Pickable>()._pickableData._type >= PickableType.可穿透道具))
         {
             return;
         }

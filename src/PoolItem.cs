@@ -35,7 +35,7 @@ public class PoolItem : MonoBehaviour
 	        // before returning to the pool.
 	        if (Vector3.Distance(transform.position, targetPos) < 1)
 	        {
-	            if (type == prefabType.金币)
+	            if (type == prefabType.金币UI)
 	            {
 	                DataRecord.AddItem(ItemType.金币, 1);
 	                AudioController.Instance.Play(AudioController.AudioType.yx_gold);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using LuaAsset;
 using DG.Tweening;
 
 public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEndDragHandler {

@@ -383,7 +383,7 @@ public class RoleUpdatePanel : MonoBehaviour
         {
             // Non-rmb prices are paid in coins or else gems; the success callback runs only if the
             // cost was deducted.
-            if (DataRecord.Cost(data.type == ItemCostType.coin ? ItemType.金币 : ItemType.宝石, (int)data.price))
+            if (DataRecord.Cost(data.type == ItemCostType.coin ? ItemType.金币 : ItemType.钻石, (int)data.price))
                 OnPayCallBack((ChargeID)curdata.mPayID, true, null);
         }
         else
@@ -424,7 +424,7 @@ public class RoleUpdatePanel : MonoBehaviour
         priceAndType data = curdata.UpdateLvPrice[level + 1];
         if (data.type != ItemCostType.rmb)
         {
-            if (DataRecord.Cost(data.type == ItemCostType.coin ? ItemType.金币 : ItemType.宝石, (int)data.price))
+            if (DataRecord.Cost(data.type == ItemCostType.coin ? ItemType.金币 : ItemType.钻石, (int)data.price))
                 OnPayCallBack((ChargeID)curdata.mPayID, true, null);
         }
         else

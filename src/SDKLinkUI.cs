@@ -67,7 +67,7 @@ public class SDKLinkUI : MonoBehaviour
     //---获得物品的回调
     public void giveUserReward(string data)
     {
-        DebugUtil.Log(string.Format("{0}___giveUserReward = {1}", TAG, data));
+        DortanorLog.Log(string.Format("{0}___giveUserReward = {1}", TAG, data));
         if (string.Empty == data)
         {
             return;
@@ -85,7 +85,7 @@ public class SDKLinkUI : MonoBehaviour
 
     public void addUserItem(string data)
     {
-        DebugUtil.Log(string.Format("{0}___giveUserReward = {1}", TAG, data));
+        DortanorLog.Log(string.Format("{0}___giveUserReward = {1}", TAG, data));
         if (string.Empty == data)
         {
             return;
@@ -103,7 +103,7 @@ public class SDKLinkUI : MonoBehaviour
 
     public void reduceUserItems(string data)
     {
-        DebugUtil.Log(string.Format("{0}___reduceUserItems = {1}", TAG, data));
+        DortanorLog.Log(string.Format("{0}___reduceUserItems = {1}", TAG, data));
         string[] arr = data.Split(new char[] { '_' });
         int id = int.Parse(arr[0]);
         int count = int.Parse(arr[1]);
@@ -113,7 +113,7 @@ public class SDKLinkUI : MonoBehaviour
 
     public void activityIconPath(string iconPath)
     {
-        DebugUtil.Log(string.Format("{0}___activityIconPath = {1}", TAG, iconPath));
+        DortanorLog.Log(string.Format("{0}___activityIconPath = {1}", TAG, iconPath));
     }
 
 
@@ -122,12 +122,12 @@ public class SDKLinkUI : MonoBehaviour
         if (data == null) { return; }
         string[] arr = data.Split(new char[] { ',' });
         int count = arr.Length;
-        DebugUtil.Log(string.Format("{0}___addUserItem_count = {1}", TAG, count));
+        DortanorLog.Log(string.Format("{0}___addUserItem_count = {1}", TAG, count));
         string info = string.Empty;
         for (int i = 0; i < count; i++)
         {
             string item = arr[i];
-            DebugUtil.Log(string.Format("{0}___addUserItem_item = {1}", TAG, item));
+            DortanorLog.Log(string.Format("{0}___addUserItem_item = {1}", TAG, item));
             string[] items = item.Split(new char[] { '_' });
             int type = int.Parse(items[0]);
             int id = int.Parse(items[1]);
@@ -144,12 +144,12 @@ public class SDKLinkUI : MonoBehaviour
             return;
         }
         int count = data.Count;
-        DebugUtil.Log(string.Format("{0}___addUserItem_count = {1}", TAG, count));
+        DortanorLog.Log(string.Format("{0}___addUserItem_count = {1}", TAG, count));
         string info = string.Empty;
         for (int i = 0; i < count; i++)
         {
             string item = data[i] + string.Empty;
-            DebugUtil.Log(string.Format("{0}___addUserItem_item = {1}", TAG, item));
+            DortanorLog.Log(string.Format("{0}___addUserItem_item = {1}", TAG, item));
             string[] items = item.Split(new char[] { '_' });
             int type = int.Parse(items[0]);
             int id = int.Parse(items[1]);
@@ -235,14 +235,14 @@ public class SDKLinkUI : MonoBehaviour
     #region 排行榜相关接口
     public void JumpIntoGameType(string strPage)
     {
-        DebugUtil.Log(string.Format("{0}___JumpIntoGameType = {1}", TAG, strPage));
+        DortanorLog.Log(string.Format("{0}___JumpIntoGameType = {1}", TAG, strPage));
     }
     #endregion
 
     #region 邮箱相关接口
     public void GetNeverReadMailNum()
     {
-        DebugUtil.Log(string.Format("{0}___GetNeverReadMailNum", TAG));
+        DortanorLog.Log(string.Format("{0}___GetNeverReadMailNum", TAG));
     }
     #endregion
 

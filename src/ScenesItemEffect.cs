@@ -112,7 +112,7 @@ public class ScenesItemEffect : MonoBehaviour
         if (type == scenesItemType.喷雾器)
         {
             if (sprayPrefab == null)
-                DebugUtil.LogError("没有喷雾器对象");
+                DortanorLog.Error("没有喷雾器对象");
             // If sprayPrefab is missing the error is logged but Instantiate still runs with it.
             sprayObj = Instantiate(sprayPrefab, transform.position, Quaternion.identity) as GameObject;
             sprayObj.transform.SetParent(transform.parent);

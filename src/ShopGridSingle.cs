@@ -103,7 +103,7 @@ public class ShopGridSingle : MonoBehaviour
             {
                 GamerunPanel.instance.UpdateItemNum();
             }
-            DebugUtil.Log("购买成功");
+            DortanorLog.Log("购买成功");
             string curItem = "获得" + type.ToString() + " x " + num * count;
 
             UIManager.Instance.ShowAlertTips(curItem, true);

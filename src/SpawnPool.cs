@@ -87,7 +87,7 @@ public class SpawnPool : MonoBehaviour
         PoolItem pi = poolItemObj.GetComponent<PoolItem>();
         if (pi == null)
         {
-            DebugUtil.LogError(poolItemObj.name + "不包含PoolItem脚本");
+            DortanorLog.Error(poolItemObj.name + "不包含PoolItem脚本");
         } 
         for (int i = 0; i < activeList.Count; i++)
         {

@@ -19,7 +19,7 @@ public class SpeedLevelManager : MonoBehaviour
         // Out-of-range levels log an error and give speed 0 rather than throwing.
         if(level < 0 || level >= _speedPerLevel.Length)
         {
-            DebugUtil.LogError("Speed Level越界，检查SpeedLevelManager配置");
+            DortanorLog.Error("Speed Level越界，检查SpeedLevelManager配置");
             return 0f;
         }
         return _speedPerLevel[level];

@@ -123,7 +123,7 @@ public class UIManager : MonoBehaviour
 
             if (loadPanel == null)
             {
-                DebugUtil.LogError("Resources/UIPrefab/UIPanels/" + panelName + "不存在");
+                DortanorLog.Error("Resources/UIPrefab/UIPanels/" + panelName + "不存在");
                 return null;
             }
 
@@ -158,7 +158,7 @@ public class UIManager : MonoBehaviour
         GameObject panel = GetPanel(panelName);
         if (null == panel)
         {
-            DebugUtil.LogError("Can't HidePanel : " + panelName + " Because it not exist!");
+            DortanorLog.Error("Can't HidePanel : " + panelName + " Because it not exist!");
             return;
         }
         if (isDestroy)

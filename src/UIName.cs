@@ -38,3 +38,12 @@ public static class UIName
     
     #endregion
 }
+
+/*
+ * UI面板的显示层级
+ */
+public static class UIPanelOrder
+{
+    //礼包界面
+    public const int Gift = 1200;
+}

@@ -21,7 +21,7 @@ public class XmlUtil
             TextAsset textFig = Resources.Load(string.Format("Data/{0}", xmlFile)) as TextAsset;
             if (textFig == null)
             {
-                DebugUtil.LogError(string.Format("XML文件{0}.xml不存在", xmlFile));
+                DortanorLog.Error(string.Format("XML文件{0}.xml不存在", xmlFile));
                 return;
             }
             string xml = textFig.text;

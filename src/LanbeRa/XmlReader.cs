@@ -1,8 +1,61 @@
 namespace LanbeRa
 {
+    using System.Collections.Generic;
     using System.Reflection;
+    using System.Xml;
     public class XmlReader
     {
+        /// <summary>
+        /// Reads config XML into records. Every element under the root is one record, and each of
+        /// its attributes (or child elements holding text) names a public field of TRECORD, set
+        /// through SetField; lists are kept as plain strings, e.g. "1|2|3", which the record
+        /// classes split themselves. The record is stored under the value of its keyName field, a
+        /// later record with the same key replacing the earlier one. For example:
+        /// <Heros>
+        ///     <Hero heroId="1" prefab="Xiongda" carPrefab="Car1" hookPrefab="Hook1"/>
+        ///     <Hero><heroId>2</heroId><prefab>Xionger</prefab></Hero>
+        /// </Heros>
+        /// A value that does not parse is logged, and the field keeps what SetField wrote.
+        /// </summary>
+        public static void ReadXmlData<TKEY, TRECORD>(string xml, string keyName, Dictionary<TKEY, TRECORD> dict) where TRECORD : new()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            FieldInfo keyField = typeof(TRECORD).GetField(keyName);
+            foreach (XmlNode node in doc.DocumentElement.ChildNodes)
+            {
+                XmlElement element = node as XmlElement;
+                if (null == element)
+                {
+                    continue;
+                }
+
+                TRECORD record = new TRECORD();
+                foreach (XmlAttribute attr in element.Attributes)
+                {
+                    ReadValue(record, attr.Name, attr.Value, element.Name);
+                }
+                foreach (XmlNode child in element.ChildNodes)
+                {
+                    if (child is XmlElement)
+                    {
+                        ReadValue(record, child.Name, child.InnerText, element.Name);
+                    }
+                }
+                dict[(TKEY)keyField.GetValue(record)] = record;
+            }
+        }
+
+        // Sets one named value on a record; names that are no field of the record are skipped.
+        private static void ReadValue(object record, string name, string data, string recordName)
+        {
+            FieldInfo fi = record.GetType().GetField(name);
+            if (null != fi && !SetField(record, fi, data))
+            {
+                DortanorLog.Error(string.Format("{0}.{1} = \"{2}\" 格式错误", recordName, name, data));
+            }
+        }
+
         /// <summary>
         /// Parses a text value into the field's type; returns false for a null field or data, a
         /// failed parse, or a field type not listed below, which is left untouched.

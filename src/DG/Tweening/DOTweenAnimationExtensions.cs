@@ -1,6 +1,4 @@
 using System;
-using DG.Tweening.Core;
-using DG.Tweening.Core.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 
