@@ -75,7 +75,7 @@ public class Host
     {
         int dot = words[1].LastIndexOf('.');
         string objectName = words[1].Substring(0, dot), method = words[1].Substring(dot + 1);
-        GameObject go = GameObject.Find(objectName);
+        GameObject go = Find(objectName);
         if (go == null) { output.AppendLine("no active object " + objectName); return; }
         string[] args = words.Skip(2).ToArray();
         foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
@@ -91,6 +91,9 @@ public class Host
         }
         output.AppendLine("no method " + method + " on " + objectName);
     }
+
+    /// <summary>An active object by name or path; an instantiated panel answers to its prefab's name too.</summary>
+    static GameObject Find(string name) { return GameObject.Find(name) ?? GameObject.Find(name + "(Clone)"); }
 
     static bool Fits(ParameterInfo[] ps, string[] args)
     {
@@ -112,7 +115,7 @@ public class Host
     /// <summary>An editor inspector button: the method its DortanorInspectorButton attribute names.</summary>
     void Button(string[] words)
     {
-        GameObject go = GameObject.Find(words[1]);
+        GameObject go = Find(words[1]);
         string label = string.Join(" ", words.Skip(2));
         if (go == null) { output.AppendLine("no active object " + words[1]); return; }
         foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())

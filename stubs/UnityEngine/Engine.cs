@@ -106,12 +106,7 @@ namespace UnityEngine
             posted.Clear();
             foreach (Action a in now) a();
 
-            foreach (MonoBehaviour b in behaviours.ToArray())
-                if (Live(b) && !b.started)
-                {
-                    b.started = true;
-                    Call(b, "Start", null);
-                }
+            RunStarts();
 
             fixedAccumulator += deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
@@ -138,6 +133,22 @@ namespace UnityEngine
             Input.Clear();
             FlushDestroys();
             AdvanceLoad();
+        }
+
+        /// <summary>Start for every live behaviour not started yet, those created by a Start included.</summary>
+        static void RunStarts()
+        {
+            for (bool again = true; again;)
+            {
+                again = false;
+                foreach (MonoBehaviour b in behaviours.ToArray())
+                    if (Live(b) && !b.started)
+                    {
+                        b.started = true;
+                        again = true;
+                        Call(b, "Start", null);
+                    }
+            }
         }
 
         static bool Live(MonoBehaviour b) { return !b.destroyed && b.enabled && b.go.activeInHierarchy; }
