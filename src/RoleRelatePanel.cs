@@ -682,9 +682,9 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
         AudioController.Instance.Play(AudioController.AudioType.yx_anniu, true, false);
         int lv = DataRecord.GetRoleLevel(roleIndex, -1);
         curdata = ConfigManager.Instance.GetPlayerData(roleIndex);
-        // Only a level of 0 passes on to buying here; lv is then -1 and lv+1 selects entry 0, the
+        // Only an unbought role goes on to buying here; lv is then -1 and lv+1 selects entry 0, the
         // purchase price.
-        if (lv > 0)
+        if (lv >= 0)
         {
             UIManager.Instance.ShowAlertTips("已购买！", false);
             return;

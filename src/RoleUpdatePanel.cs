@@ -372,8 +372,7 @@ public class RoleUpdatePanel : MonoBehaviour
         // A missing record reads as -1, meaning not yet bought.
         int level = DataRecord.GetRoleLevel(roleId, -1);
         curdata = ConfigManager.Instance.GetPlayerData(roleId);
-        // A level of 0 passes this check, so the purchase step is never blocked for it.
-        if (level > 0)
+        if (level >= 0)
         {
             UIManager.Instance.ShowAlertTips("角色已购买！", false);
             return;

@@ -233,7 +233,7 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(type))
             {
-                if (v.ValueKind == JsonValueKind.Object) return Resources.Placeholder(type, name);
+                if (v.ValueKind == JsonValueKind.Object) return Resources.Placeholder(type, v.TryGetProperty("name", out JsonElement pn) ? pn.GetString() : name);
                 string path = v.GetString();
                 if (path.StartsWith("@")) return Resources.Load(path.Substring(1), type);
                 Transform t = path == "" || path == "." ? root : root.FindChild(path);
