@@ -41,7 +41,7 @@ namespace UnityEngine
         /// <summary>Drops every object, scene and queue: a fresh player (tests start from here).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in roots.ToArray()) go.destroyed = true;
+            foreach (GameObject go in roots.ToArray()) Kill(go);
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
             scenes.Clear(); touching.Clear(); posted.Clear(); Debug.Errors.Clear(); AndroidJavaObject.Calls.Clear(); built.Clear(); Exceptions.Clear();
             loadOp = null; fixedAccumulator = 0; building = 0; frameCount = 0; QuitRequested = false;
