@@ -2,6 +2,7 @@
 // (TextAsset for .xml/.json/.txt, a prefab file as a GameObject tree, a blank Sprite, Texture or
 // AudioClip for an art or sound file that exists) and Instantiate's deep copy of a tree.
 // Prefab file: {"name":..,"active":..,"components":{"Type":{field:value}},"children":[..]}.
+// A reference given as {} is a blank placeholder; {"name": "x"} gives it a name (atlas sprites).
 using System;
 using System.Collections;
 using System.Collections.Generic;
