@@ -108,7 +108,7 @@ public class Host
             return new object[] { new PointerEventData(EventSystem.current) { position = new Vector2(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture)) } };
         object[] values = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)
-            values[i] = i < args.Length ? Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture) : ps[i].DefaultValue;
+            values[i] = i >= args.Length ? ps[i].DefaultValue : args[i] == "\"\"" ? "" : Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture);
         return values;
     }
 

@@ -235,6 +235,8 @@ public class AudioController: MonoBehaviour {
 	}
 	void Start()
 	{
+		LoadName ();
+		LoadResource ();
 		LoadMusicRes ();
 	}
 	/// <summary>
