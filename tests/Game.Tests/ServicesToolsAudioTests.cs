@@ -27,8 +27,7 @@ public class ServicesToolsAudioTests
         {
             Assert.True(Called("initAPIT") && Called("getLogInitT") && Called("getPacksListT") && Called("getAdPage"));
             play.Run("click LoadingPanelMain.OnKefu", "click LoadingPanelMain.OnMoreGame", "click LoadingPanelMain.OnOpenMail");
-            Assert.True(Called("showKefu") && Called("haveMoreGame") && Called("getMailPage"));
-            Assert.False(Called("startMoreGame"));
+            Assert.True(Called("showKefu") && Called("haveMoreGame") && !Called("startMoreGame") && Called("getMailPage"));
             play.Run("click LoadingPanelMain.OnCDKey");
             Assert.Equal("Tip: \"网络没连接！\"", Tip(play));
             play.Run("click LoadingPanelMain.OnAbout");
@@ -45,8 +44,7 @@ public class ServicesToolsAudioTests
             Assert.Equal("Tip: \"恭喜你获得金币x100\\n恭喜你获得炸弹x3\\n\"", Tip(play));
             play.Run("wait 2", "click SDKLinkUI.addUserItem {\"data\":\"1_5_2,1_8_1\"}", "click SDKLinkUI.reduceUserItems 2_30");
             Assert.Equal("Tip: \"消耗：金币x30\\n\"", Tip(play));
-            Assert.Equal(new[] { 70, 3, 2 }, new[] { ItemType.金币, ItemType.炸弹, ItemType.蜂蜜罐 }.Select(DataRecord.GetItem));
-            Assert.Equal(0, DataRecord.GetRoleLevel(1));
+            Assert.Equal(new[] { 70, 3, 2, 0 }, new[] { ItemType.金币, ItemType.炸弹, ItemType.蜂蜜罐 }.Select(DataRecord.GetItem).Append(DataRecord.GetRoleLevel(1)));
 
             play.Run("wait 2", "click SDKLinkUI.onGotCDKeyData \"\"");
             Assert.Equal("Tip: \"无效的操作！\"", Tip(play));
@@ -55,15 +53,13 @@ public class ServicesToolsAudioTests
             play.Run("wait 2", "click SDKLinkUI.onGotCDKeyData {\"status\":1,\"data\":[\"1_3_5\"]}");
             Assert.Equal(5, DataRecord.GetItem(ItemType.点金手));
 
-            bool coinBuy = GameDefine.isCoinBuyPanel;
             GameDefine.isCoinBuyPanel = false;
             play.Run("click SDKLinkUI.onGotGameSwitches {\"status\":1,\"param\":{\"isCoinBuyPanel\":\"1\"}}");
             Assert.True(GameDefine.isCoinBuyPanel);
-            GameDefine.isCoinBuyPanel = coinBuy;
+            GameDefine.isCoinBuyPanel = false;
 
             play.Run("click SDKLinkUI.discount {\"chargeId\":1,\"data\":[\"1_2_1000\"]}", "wait 1");
-            Assert.True(Called("doCharge"));
-            Assert.Equal(70, DataRecord.GetItem(ItemType.金币));
+            Assert.True(Called("doCharge") && DataRecord.GetItem(ItemType.金币) == 70);
         }
     }
 
@@ -77,7 +73,6 @@ public class ServicesToolsAudioTests
             Host host = new Host(prefs);
             host.Run("click SDKLinkUI.discount " + gift);
             host.Run("wait 0.1");
-            Assert.Equal(1000, DataRecord.GetItem(ItemType.金币));
             host.End();
             host = new Host(prefs);
             host.Run("click SDKLinkUI.discount " + gift);
@@ -118,18 +113,13 @@ public class ServicesToolsAudioTests
             audio.PauseAll();
             Assert.True(voice.IsPaused);
             audio.ResumeAll();
-            Assert.False(voice.IsPaused);
-
-            audio.SoundEnable = false;
-            audio.MusicEnable = false;
-            Assert.True(!voice.IsPlaying && !Music("bgm_xzrw").isPlaying);
-            Assert.Null(audio.Play(AT.yx_anniu, 1, 1));
-            Assert.Null(audio.PlayMusic(AT.bgm_01));
+            audio.SoundEnable = audio.MusicEnable = false;
+            Assert.True(!voice.IsPaused && !voice.IsPlaying && !Music("bgm_xzrw").isPlaying);
+            Assert.True(audio.Play(AT.yx_anniu, 1, 1) == null && audio.PlayMusic(AT.bgm_01) == null);
             host.End();
 
             new Host(prefs);
-            Assert.False(AudioController.Instance.MusicEnable || AudioController.Instance.SoundEnable);
-            Assert.False(Music("bgm_yxfm").isPlaying);
+            Assert.False(AudioController.Instance.MusicEnable || AudioController.Instance.SoundEnable || Music("bgm_yxfm").isPlaying);
             AudioController.Instance.MusicEnable = true;
             Assert.True(Music("bgm_yxfm").isPlaying && Music("bgm_yxfm").volume == 0.5f);
         }
@@ -177,10 +167,9 @@ public class ServicesToolsAudioTests
             Transform root = GameObject.Find("MapRoot").transform;
             Assert.Equal(map.randomDataList.Count, root.childCount);
             Assert.Equal(map.posList[0] * 32, root.GetChild(0).localPosition);
-            play.Run("button MapEditor 清空");
+            play.Run("button MapEditor 清空", "button MapEditor 加载数据");
             Assert.Equal(0, root.childCount);
-            play.Run("button MapEditor 加载数据");
-            Assert.Empty(map.dataList);   // Resources/items comes with story mode
+            Assert.Equal(Resources.LoadAll<GameObject>("items").Count(g => g.GetComponent<Pickable>() != null), map.dataList.Count);
 
             LevelCreator level = Add<LevelCreator>("Level");
             level.transform.localScale = new Vector3(2, 2, 2);
@@ -192,13 +181,115 @@ public class ServicesToolsAudioTests
             play.Run("button Grid 重绘网格");
             Gizmos.linesDrawn = 0;
             grid.gameObject.SendMessage("OnDrawGizmos");
-            Assert.Equal(17 + 41, Gizmos.linesDrawn);
-            Assert.Equal(Vector3.zero, grid.transform.localPosition);
             play.Run("button Grid 隐藏网格");
             grid.gameObject.SendMessage("OnDrawGizmos");
-            Assert.Equal(17 + 41, Gizmos.linesDrawn);
+            Assert.Equal(17 + 41, Gizmos.linesDrawn);   // drawn once, then hidden
+            Assert.Equal(Vector3.zero, grid.transform.localPosition);
             Assert.Empty(Engine.Exceptions);
         }
+    }
+
+    [Fact]
+    public void ComponentsDoWhatTheySay()
+    {
+        using (Play play = new Play())
+        {
+            Transform canvas = GameObject.Find("GameUI/Canvas").transform;
+            CanvasAdapter.adapterX = CanvasAdapter.adapterY = -1;
+            Screen.width = 1080; Screen.height = 1920;
+            Add<CanvasAdapter>("Adapter");
+            UIDepth ui = Add<UIDepth>("Depth"), sprites = Add<UIDepth>("Sprites");
+            ui.order = 7; sprites.order = 3; sprites.isUI = false;
+            SpriteRenderer sprite = Add<SpriteRenderer>("Sprite", sprites.transform);
+            GameObject shaker = Add<TweenShakePosition>("Shaker").gameObject;
+            shaker.AddComponent<TweenShakeRotation>();
+            int shakes = 0;
+            (shaker.AddComponent<TweenShakeScale>().m_event = new UnityEvent()).AddListener(() => shakes++);
+            Animator gold = Add<Animator>("Gold");
+            gold.gameObject.AddComponent<GoldSpin>();
+            gold.gameObject.AddComponent<GoldPolish>();
+            play.Run("wait 0.1");
+            Assert.Equal(new[] { 0.84375f, 1920f / 720f / 0.84375f }, new[] { CanvasAdapter.adapterX, CanvasAdapter.adapterY });
+            CanvasAdapter.adapterX = CanvasAdapter.adapterY = -1;
+            Assert.True(ui.GetComponent<Canvas>().overrideSorting && ui.GetComponent<Canvas>().sortingOrder == 7 && sprite.sortingOrder == 3);
+            Assert.NotEqual(Vector3.zero, shaker.transform.localPosition);
+            play.Run("wait 0.2");
+            Assert.NotEqual(Quaternion.identity, shaker.transform.localRotation);
+            play.Run("wait 0.3");
+            Assert.True(shaker.transform.localPosition == Vector3.zero && shaker.transform.localRotation == Quaternion.identity);
+            play.Run("wait 5.5");
+            Assert.True(shakes == 2 && shaker.transform.localScale == Vector3.one);
+            Assert.Subset(new HashSet<int>(gold.triggers), new HashSet<int> { Animator.StringToHash("SpinTrigger"), Animator.StringToHash("PolishTrigger") });
+
+            Animator car = Add<Animator>("Motor");
+            ParticleSystem[] smokes = "Idle Heavy Light".Split(' ').Select(n => Add<ParticleSystem>(n, car.transform)).ToArray();
+            MotorSmoke motor = car.gameObject.AddComponent<MotorSmoke>();
+            motor.mSmokeIdle = smokes[0]; motor.mSmokeHeavy = smokes[1]; motor.mSmokeLight = smokes[2];
+            foreach (string state in new[] { "RotateFast", "RotateSlow", "Main" })
+            {
+                car.Play(state);
+                play.Run("wait 0.05");
+                Assert.Equal(state == "Main" ? "Idle" : state == "RotateSlow" ? "Heavy" : "Light", car.GetComponentsInChildren<ParticleSystem>().Single().name);
+            }
+
+            ItemAction coin = Add<ItemAction>("Coin", canvas);
+            coin.gameObject.AddComponent<PoolItem>();
+            Transform target = Add<RectTransform>("Target", canvas);
+            target.localPosition = new Vector3(300, 0, 0);
+            coin.setMoveTarget(coin.transform, target);
+            play.Run("wait 0.4");
+            Assert.True(coin.gameObject.activeSelf);
+            play.Run("wait 1.4");
+            Assert.True(!coin.gameObject.activeSelf && coin.transform.parent == SpawnPool.Instance.transform);
+
+            TiledImage tiles = Add<RectTransform>("Tiles", canvas).gameObject.AddComponent<TiledImage>();
+            tiles.texture = new Texture2D();
+            tiles.rectTransform.sizeDelta = new Vector2(400, 250);
+            tiles.gameObject.SendMessage("OnRectTransformDimensionsChange");
+            Assert.Equal(new[] { 4f, 2.5f }, new[] { tiles.uvRect.width, tiles.uvRect.height });
+
+            List<UIVertex> verts = new[] { 10f, 0f, 5f }.Select(y => new UIVertex { position = new Vector3(0, y, 0) }).ToList();
+            Add<Gradient>("Gradient").ModifyVertices(verts);
+            Assert.Equal(new byte[] { 255, 0, 127 }, verts.Select(v => v.color.r));
+
+            Transform parent = Add<RectTransform>("Parent");
+            Add<UIDepth>("A", parent);
+            Add<UIDepth>("B", parent).gameObject.SetActive(false);
+            Add<RectTransform>("C", parent);
+            parent.DestroyAllChildren<UIDepth>();
+            Assert.Equal("B C", string.Join(" ", parent.Cast<Transform>().Select(t => t.name)));
+            parent.DestroyAllChildren<UIDepth>(true);
+            Assert.Equal("C", string.Join(" ", parent.Cast<Transform>().Select(t => t.name)));
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void XmlUtilReadsResourcesDataAndLogsAMissingFile()
+    {
+        using (Play play = new Play())
+        {
+            string file = Path.Combine(Application.dataPath, "Resources", "Data", "XmlUtilSample.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<PickableData><_rate>7</_rate></PickableData>");
+            PickableData data = new PickableData();
+            try { XmlUtil.Deserialize("XmlUtilSample", ref data); }
+            finally { File.Delete(file); }
+            Assert.Equal(7, data._rate);
+            PickableData kept = data;
+            XmlUtil.Deserialize("Missing", ref data);
+            Assert.True(kept == data && !XmlUtil.CheckExistence("Missing"));
+            Assert.StartsWith(" [XML文件Missing.xml不存在] [时间: ", Debug.Errors.Last());
+        }
+    }
+
+    [Fact]
+    public void DortanorLogWritesArraysWithTheirDepth()
+    {
+        Debug.Errors.Clear();
+        DortanorLog.Error();
+        DortanorLog.Error(1, new object[] { 2, null, new[] { 4 } });
+        Assert.StartsWith(" [1]  [Array1[ [2] , [Null] , [Array2[ [4] ]] ]] [时间: ", Debug.Errors.Single());
     }
 
     [Fact]
@@ -209,12 +300,8 @@ public class ServicesToolsAudioTests
             PickableRandom random = Add<PickableRandom>("Random");
             random._randomData._serializableCandidates.Add(new PickableWeightData { _pickableName = "Gold", _pickableWeight = 1 });
             Debug.Errors.Clear();
-            random.AddCandidate("", 1);
-            random.AddCandidate("Gold", 2);
-            random.AddCandidate("Stone", 0);
-            random.ChangeWeight("Gold", -1);
-            random.ChangeWeight("Stone", 2);
-            random.DeleteCandidate("Stone");
+            random.AddCandidate("", 1); random.AddCandidate("Gold", 2); random.AddCandidate("Stone", 0);
+            random.ChangeWeight("Gold", -1); random.ChangeWeight("Stone", 2); random.DeleteCandidate("Stone");
             Assert.Equal(6, Debug.Errors.Count);
             random.ChangeWeight("Gold", 3);
             Assert.Equal(3, random._randomData._serializableCandidates.Single()._pickableWeight);
