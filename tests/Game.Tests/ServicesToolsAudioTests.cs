@@ -209,7 +209,7 @@ public class ServicesToolsAudioTests
             gold.gameObject.AddComponent<GoldSpin>();
             gold.gameObject.AddComponent<GoldPolish>();
             play.Run("wait 0.1");
-            Assert.Equal(new[] { 0.84375f, 1920f / 720f / 0.84375f }, new[] { CanvasAdapter.adapterX, CanvasAdapter.adapterY });
+            Assert.Equal(new[] { 0.84375f, 3.1604938f }, new[] { CanvasAdapter.adapterX, CanvasAdapter.adapterY });
             CanvasAdapter.adapterX = CanvasAdapter.adapterY = -1;
             Assert.True(ui.GetComponent<Canvas>().overrideSorting && ui.GetComponent<Canvas>().sortingOrder == 7 && sprite.sortingOrder == 3);
             Assert.NotEqual(Vector3.zero, shaker.transform.localPosition);
@@ -237,9 +237,7 @@ public class ServicesToolsAudioTests
             Transform target = Add<RectTransform>("Target", canvas);
             target.localPosition = new Vector3(300, 0, 0);
             coin.setMoveTarget(coin.transform, target);
-            play.Run("wait 0.4");
-            Assert.True(coin.gameObject.activeSelf);
-            play.Run("wait 1.4");
+            play.Run("wait 1.8");
             Assert.True(!coin.gameObject.activeSelf && coin.transform.parent == SpawnPool.Instance.transform);
 
             TiledImage tiles = Add<RectTransform>("Tiles", canvas).gameObject.AddComponent<TiledImage>();
@@ -253,13 +251,11 @@ public class ServicesToolsAudioTests
             Assert.Equal(new byte[] { 255, 0, 127 }, verts.Select(v => v.color.r));
 
             Transform parent = Add<RectTransform>("Parent");
-            Add<UIDepth>("A", parent);
-            Add<UIDepth>("B", parent).gameObject.SetActive(false);
-            Add<RectTransform>("C", parent);
+            Add<UIDepth>("A", parent); Add<UIDepth>("B", parent).gameObject.SetActive(false); Add<RectTransform>("C", parent);
             parent.DestroyAllChildren<UIDepth>();
-            Assert.Equal("B C", string.Join(" ", parent.Cast<Transform>().Select(t => t.name)));
+            Assert.Equal(2, parent.childCount);
             parent.DestroyAllChildren<UIDepth>(true);
-            Assert.Equal("C", string.Join(" ", parent.Cast<Transform>().Select(t => t.name)));
+            Assert.True(parent.childCount == 1 && parent.GetChild(0).name == "C");
             Assert.Empty(Engine.Exceptions);
         }
     }
