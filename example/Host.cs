@@ -181,8 +181,9 @@ public class Host
     {
         foreach (KeyValuePair<string, string> kv in PlayerPrefs.All.OrderBy(k => MD5Code.Decode(k.Key), StringComparer.Ordinal))
         {
-            string key = MD5Code.Decode(kv.Key);
-            string value = key.StartsWith("discount") ? kv.Value : MD5Code.Decode(kv.Value);
+            bool plain = kv.Key.StartsWith("discount");
+            string key = plain ? kv.Key : MD5Code.Decode(kv.Key);
+            string value = plain ? kv.Value : MD5Code.Decode(kv.Value);
             output.AppendLine(key + " = " + value);
         }
     }
