@@ -76,6 +76,39 @@ public static class Scenes
     static void BuildGameRunning()
     {
         Transform canvas = Canvas("Game");
-        Node("Managers", null);
+        // The map backdrop, the level root at the map origin (bottom-left corner; 40 x 16 cells of
+        // 32 pixels), the player above the map, and the scene's default hook under the hook root.
+        Image above = Node("SceneAbove", canvas, true).AddComponent<Image>();
+        Image below = Node("SceneBelow", canvas, true).AddComponent<Image>();
+        Image border = Node("SceneBorder", canvas, true).AddComponent<Image>();
+        Node("LevelCreator", canvas, true).AddComponent<LevelCreator>().transform.localPosition = new Vector3(-Width / 2, -Height / 2, 0);
+        Player player = Node("Player", canvas, true).AddComponent<Player>();
+        player.transform.localPosition = new Vector3(0, 280, 0);
+        player.mHookRoot = Node("HookRoot", canvas, true);
+        player.mHookRoot.transform.localPosition = new Vector3(0, 220, 0);
+        Object.Instantiate(Resources.Load<GameObject>("Players/Hooks/Hook")).transform.SetParent(player.mHookRoot.transform, false);
+        GameObject[] effects = { Node("SceneEffect1", canvas), Node("SceneEffect2", canvas) };
+
+        GameObject managers = Node("Managers", null);
+        managers.AddComponent<GameManager>();
+        managers.AddComponent<LoadingManager>();
+        MapManager map = managers.AddComponent<MapManager>();
+        map._levelIdAll = new[] { "1-1", "1-2", "1-3", "1-4", "1-5" };
+        map._levelRateAll = new[] { 2f, 2.5f, 3f, 3.5f, 4f };
+        map.mChapterDisplayDatas = new ChapterDisplayData[4];
+        for (int i = 0; i < 4; i++)
+            map.mChapterDisplayDatas[i] = new ChapterDisplayData
+            {
+                mChapterId = i + 1, mSceneEffectID = i % 3,
+                mAbove = new Sprite { name = "c" + (i + 1) + "_above" }, mBelow = new Sprite { name = "c" + (i + 1) + "_below" },
+                mBorder = i == 0 ? null : new Sprite { name = "c" + (i + 1) + "_border" }
+            };
+        map.mSceneAbove = above;
+        map.mSceneBelow = below;
+        map.mSceneBorder = border;
+        managers.AddComponent<MapRandom>();
+        managers.AddComponent<SceneEffectControl>().mSceneEffects = effects;
+        managers.AddComponent<SpeedLevelManager>()._speedPerLevel = new[] { 600f, 450f, 300f, 200f, 120f };
+        managers.AddComponent<TutorialManager>();
     }
 }

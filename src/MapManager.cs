@@ -116,9 +116,7 @@ public class MapManager : MonoBehaviour
     {
         _currentLevelIndex = levelIndex;
 
-        // Here levelIndex is used directly as the _levelIdAll slot, while the rate is written at
-        // levelIndex - 1.
-        string key = "Level_" + _levelIdAll[_currentLevelIndex] + "_Map";
+        string key = "Level_" + _levelIdAll[_currentLevelIndex - 1] + "_Map";
         string jsonStr;
 
         if (ConfigManager.Instance.GetLevelMapJson(key, out jsonStr) == false)
@@ -127,26 +125,24 @@ public class MapManager : MonoBehaviour
         }
 
         LitJson.JsonData root = LitJson.JsonMapper.ToObject(jsonStr);
-        string backGround = root["background"].ToJson();//地图背景
+        string backGround = root["background"].ToString();//地图背景
         _levelRateAll[levelIndex - 1] = float.Parse(root["easy_hard_rate"].ToString());
 
         string[] bgs = backGround.Split('_');
 
         // The level id is rebuilt from the background's underscore parts: the second part without
         // its first character, a dash, then the third part.
-        _levelIdAll[_currentLevelIndex] = bgs[1].Substring(1) + "-" + bgs[2];
+        _levelIdAll[_currentLevelIndex - 1] = bgs[1].Substring(1) + "-" + bgs[2];
 
-        // The cast happens before the multiplication, so the rate is truncated first; a rate of
-        // 1.7 gives 100, not 170.
-        CurrLevelScore = (int)_levelRateAll[_currentLevelIndex] * 100;    //难度关卡数分数
-        // The text after the first colon of the raw JSON is passed to Map_Data.
-        string[] mapInfo = jsonStr.Split(':');
+        CurrLevelScore = (int)(_levelRateAll[_currentLevelIndex - 1] * 100);    //难度关卡数分数
 
         Map_Data mapdata = new Map_Data();
-        mapdata.RequestData(mapInfo[1]);//地图PickableList信息数据
+        mapdata.RequestData(jsonStr);//地图PickableList信息数据
 
         _pickableTotal = mapdata.mPickableList.Count;
         _pickableLoaded = 0;
+        // 清掉上一局（重玩、下一关）留下的物品
+        LevelCreator.Instance.transform.DestroyAllChildren<Pickable>(true);
 
         if (mapdata.mPickableList.Count > 0)
         {

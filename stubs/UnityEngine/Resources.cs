@@ -322,7 +322,7 @@ namespace UnityEngine
         {
             d.localPosition = s.localPosition; d.localRotation = s.localRotation; d.localScale = s.localScale;
             RectTransform rs = s as RectTransform, rd = d as RectTransform;
-            if (rs != null && rd != null) rd.sizeDelta = rs.sizeDelta;
+            if (rs != null && rd != null) { rd.sizeDelta = rs.sizeDelta; rd.anchorMin = rs.anchorMin; rd.anchorMax = rs.anchorMax; }
         }
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map)

@@ -115,9 +115,20 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
+        /// <summary>Stretching anchors (0,0)-(1,1) add the parent's size to sizeDelta, as a panel filling its parent.</summary>
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect
+        {
+            get
+            {
+                RectTransform p = parent as RectTransform;
+                Rect pr = p == null ? new Rect() : p.rect;
+                float w = sizeDelta.x + pr.width * (anchorMax.x - anchorMin.x), h = sizeDelta.y + pr.height * (anchorMax.y - anchorMin.y);
+                return new Rect(-w / 2, -h / 2, w, h);
+            }
+        }
         public Vector2 offsetMin
         {
             get { return new Vector2(localPosition.x - sizeDelta.x / 2, localPosition.y - sizeDelta.y / 2); }

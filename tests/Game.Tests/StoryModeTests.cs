@@ -1,0 +1,194 @@
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Story mode: level map, loading a level, playing it, victory and failure.
+public class StoryModeTests
+{
+    /// <summary>
+    /// A profile past the tutorial with role 1 owned and chosen and the configs read, at the level
+    /// map. The role screen (issue 4) is not on this branch: an inactive RoleRelatePanel stands in
+    /// for it, as GameManager and LoadingManager read its mode.
+    /// </summary>
+    static Play AtLevelMap(int roleId = 1, int coins = 0)
+    {
+        DataRecord.CoinChangedCall = null;
+        DataRecord.roleIDChangedCall = null;
+        DataRecord.roleLvChangedCall = null;
+        Play play = new Play(coins: coins);
+        GameObject role = new GameObject("RolePanel");
+        role.SetActive(false);
+        role.transform.SetParent(GameObject.Find("GameUI/Canvas").transform, false);
+        typeof(RoleRelatePanel).GetField("_mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, role.AddComponent<RoleRelatePanel>());
+        DataRecord.SetInt("RoleID", roleId);
+        DataRecord.SetRoleLevel(roleId, 0);
+        play.Run("click GameSystem.InitCoroutine", "click GameUI/Canvas.HidePanel LoadingPanelMain", "click GameUI/Canvas.ShowPanel MissionPanel");
+        return play;
+    }
+
+    /// <summary>Starts level id and waits past the score target and the start countdown.</summary>
+    static string StartLevel(Play play, int id)
+    {
+        return play.Run("click Level" + id + ".OnChoose", "click MissionPanel.OnGameStart", "wait 4", "show");
+    }
+
+    /// <summary>Drops the hook and waits until it is back; returns how long it went down.</summary>
+    static float DropAndReel(Play play)
+    {
+        play.Run("tap");
+        float start = Time.time;
+        while (PlayerHook.Instance.isCatch) play.Run("wait 0.01");
+        float down = Time.time - start;
+        while (PlayerHook.Instance.isCatchBack) play.Run("wait 0.01");
+        return down;
+    }
+
+    static string Text(string panel, string path) { return Play.TextOf(Play.Panel(panel), path); }
+
+    [Fact]
+    public void TheLevelMapShowsProgressDetailsAndAlerts()
+    {
+        using (Play play = AtLevelMap())
+        {
+            play.Run("click GameUI/Canvas.HidePanel MissionPanel true");
+            DataRecord.SetMissionPass(1);
+            DataRecord.SetInt("Level1", 450);
+            string screen = play.Run("click GameUI/Canvas.ShowPanel MissionPanel", "show");
+            Assert.Contains("Level1/Passed: \"已通关\"", screen);
+            Assert.Contains("Level2/Current: \"当前关卡\"", screen);
+            Assert.Contains("Level3/Locked: \"未开启\"", screen);
+
+            Assert.Contains("Tip: \"关卡暂未开启\"", play.Run("click Level3.OnChoose", "show"));
+            play.Run("click Level1.OnChoose", "wait 0.5");
+            Assert.Equal("第1关", Text("MissionPanel", "Detail/LevelIndex"));
+            Assert.Equal("矿洞入口", Text("MissionPanel", "Detail/LevelName"));
+            Assert.Equal("本关最高分: 450", Text("MissionPanel", "Detail/LevelScore"));
+            Assert.Equal("第1章", Text("MissionPanel", "Detail/Chapter"));
+
+            play.Run("click MissionPanel.OnChangeToNight");
+            Assert.Equal(" 通关后，\n开启隐藏黑夜关卡", Text("TipsPanel", "Tips"));
+            play.Run("click TipsPanel.CloseTips", "click MissionPanel.OnBack", "wait 0.5");
+            Assert.True(Play.Shown("MissionPanel"));
+            // The second Back leaves the map for the role panel (issue 4's prefab, not here).
+            play.Run("click MissionPanel.OnBack");
+            Assert.False(Play.Shown("MissionPanel"));
+        }
+    }
+
+    [Fact]
+    public void StartingALevelLoadsItsMapRolePlayerAndTarget()
+    {
+        using (Play play = AtLevelMap())
+        {
+            play.Run("click Level1.OnChoose", "click MissionPanel.OnGameStart", "wait 0.05");
+            Assert.Contains("[LoadingPanel]\n  Progress: slider 0.53", play.Run("show"));
+            play.Run("wait 0.5");
+            Assert.False(Play.Shown("LoadingPanel"));
+            Assert.Equal(18, LevelCreator.Instance.GetComponentsInChildren<Pickable>().Length);
+            Assert.NotNull(GameObject.Find("Player/Role1(Clone)"));
+            Assert.NotNull(GameObject.Find("Player/MineCar(Clone)"));
+            Assert.Equal("获得400积分", Text("ScoreTargetPanel", "Target"));
+            Assert.True(GameManager.Instance.IsPaused);
+            play.Run("wait 3.5");
+            Assert.False(Play.Shown("ScoreTargetPanel"));
+            Assert.False(GameManager.Instance.IsPaused);
+            Assert.Equal("0 / 400", Text("GameRunPanel", "Score"));
+            Assert.Equal("1", Text("GameRunPanel", "Level"));
+        }
+    }
+
+    [Fact]
+    public void CatchesScoreCountCombosAndAFifthComboBringsAChestOfCoins()
+    {
+        using (Play play = AtLevelMap())
+        {
+            StartLevel(play, 1);
+            string screen = play.Run("tap", "wait 4", "show");
+            Assert.Contains("Score: \"+400\"", screen);
+            Assert.Equal("400 / 400", Text("GameRunPanel", "Score"));
+            Assert.Equal(17, LevelCreator.Instance.GetComponentsInChildren<Pickable>().Length);
+            screen = play.Run("tap", "wait 3", "tap", "wait 3", "tap", "wait 3", "tap", "wait 3", "show");
+            Assert.Contains("Combo: \"5连击\"", screen);
+            Assert.Equal("5", Text("GameRunPanel", "Combo"));
+            play.Run("wait 4");
+            Assert.Equal(5, DataRecord.GetItem(ItemType.金币));
+            Assert.Equal("5", Text("GameRunPanel", "Coin"));
+        }
+    }
+
+    [Fact]
+    public void AMissReelsBackEmptyAndBreaksTheCombo()
+    {
+        using (Play play = AtLevelMap())
+        {
+            StartLevel(play, 1);
+            // Drops at the swing's edge, each as soon as the hook is back: the big gold, the item
+            // behind it, then nothing: the hook gives up after 3 s and reels back empty.
+            Assert.InRange(DropAndReel(play), 0.3f, 1.5f);
+            Assert.InRange(DropAndReel(play), 0.3f, 1.5f);
+            Assert.Equal("2", Text("GameRunPanel", "Combo"));
+            Assert.InRange(DropAndReel(play), 3f, 3.05f);
+            Assert.Contains("[连击失败", play.Run("show"));
+            Assert.Equal("0", Text("GameRunPanel", "Combo"));
+            Assert.Equal("601 / 400", Text("GameRunPanel", "Score"));
+        }
+    }
+
+    [Fact]
+    public void ALevelWonAtItsTargetSavesCoinsBestScoreAndPassAndGoesOn()
+    {
+        using (Play play = AtLevelMap())
+        {
+            StartLevel(play, 1);
+            play.Run("tap", "wait 62");
+            Assert.True(Play.Shown("VictoryPanel"));
+            Assert.Equal("关卡  :  1", Text("VictoryPanel", "LevelName"));
+            Assert.Equal("400", Text("VictoryPanel", "ScoreTotal"));
+            Assert.Equal("8", Text("VictoryPanel", "CoinTotal"));
+            Assert.Equal(8, DataRecord.GetItem(ItemType.金币));
+            Assert.Equal(400, DataRecord.GetInt("Level1"));
+            Assert.True(DataRecord.GetMissionPass(1));
+
+            // The next level replaces the map and shows the tip of its new item first.
+            play.Run("click VictoryPanel.OnNextLevel", "wait 1");
+            Assert.Equal("钻石：个头小，分数高", Text("NewItemTipPanel", "Desc"));
+            Assert.Equal(18, LevelCreator.Instance.GetComponentsInChildren<Pickable>().Length);
+            play.Run("click NewItemTipPanel.Close", "wait 4");
+            Assert.Equal("0 / 600", Text("GameRunPanel", "Score"));
+            Assert.Equal("2", Text("GameRunPanel", "Level"));
+        }
+    }
+
+    [Fact]
+    public void ALevelLostOnTheClockShowsTheRoleAndRestartsOrGoesHome()
+    {
+        using (Play play = AtLevelMap(coins: 100))
+        {
+            StartLevel(play, 1);
+            play.Run("wait 62");
+            Assert.True(Play.Shown("FailPanel"));
+            Assert.False(Play.Shown("VictoryPanel"));
+            string screen = play.Run("wait 2", "show");
+            Assert.Contains("All/Coin: \"100\"", screen);
+            Assert.Contains("\"憨厚的熊二，抓得稳\"", screen);
+            Assert.Equal("500金币", Text("FailPanel", "All/Buyed/UpdatePrice"));
+
+            play.Run("click FailPanel.OnRight");
+            Assert.Equal(2, DataRecord.GetInt("RoleID"));
+            Assert.Equal("3000金币", Text("FailPanel", "All/UnBuy/BuyPrice"));
+            play.Run("click FailPanel.OnBuy");
+            Assert.Equal(-1, DataRecord.GetRoleLevel(2));
+            play.Run("click FailPanel.OnLeft");
+
+            play.Run("click FailPanel.OnRestart", "wait 4");
+            Assert.False(Play.Shown("FailPanel"));
+            Assert.Equal("0 / 400", Text("GameRunPanel", "Score"));
+            Assert.Equal(18, LevelCreator.Instance.GetComponentsInChildren<Pickable>().Length);
+
+            play.Run("wait 62", "click FailPanel.OnHome", "wait 0.5");
+            Assert.Equal("Main", Application.loadedLevelName);
+            Assert.False(Play.Shown("GameRunPanel"));
+        }
+    }
+}
