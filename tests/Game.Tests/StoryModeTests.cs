@@ -7,11 +7,11 @@ using Xunit;
 public class StoryModeTests
 {
     /// <summary>
-    /// A profile past the tutorial with role 1 owned and chosen and the configs read, at the level
-    /// map. The role screen (issue 4) is not on this branch: an inactive RoleRelatePanel stands in
+    /// A profile past the tutorial with the role owned and chosen, levels 1..passed passed with a
+    /// best score of 450, and the configs read, at the level map. The role screen (issue 4) is not on this branch: an inactive RoleRelatePanel stands in
     /// for it, as GameManager and LoadingManager read its mode.
     /// </summary>
-    static Play AtLevelMap(int roleId = 1, int coins = 0)
+    internal static Play AtLevelMap(int roleId = 1, int coins = 0, int passed = 0)
     {
         DataRecord.CoinChangedCall = null;
         DataRecord.roleIDChangedCall = null;
@@ -23,12 +23,17 @@ public class StoryModeTests
         typeof(RoleRelatePanel).GetField("_mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, role.AddComponent<RoleRelatePanel>());
         DataRecord.SetInt("RoleID", roleId);
         DataRecord.SetRoleLevel(roleId, 0);
+        for (int id = 1; id <= passed; id++)
+        {
+            DataRecord.SetMissionPass(id);
+            DataRecord.SetInt("Level" + id, 450);
+        }
         play.Run("click GameSystem.InitCoroutine", "click GameUI/Canvas.HidePanel LoadingPanelMain", "click GameUI/Canvas.ShowPanel MissionPanel");
         return play;
     }
 
     /// <summary>Starts level id and waits past the score target and the start countdown.</summary>
-    static string StartLevel(Play play, int id)
+    internal static string StartLevel(Play play, int id)
     {
         return play.Run("click Level" + id + ".OnChoose", "click MissionPanel.OnGameStart", "wait 4", "show");
     }
@@ -49,12 +54,9 @@ public class StoryModeTests
     [Fact]
     public void TheLevelMapShowsProgressDetailsAndAlerts()
     {
-        using (Play play = AtLevelMap())
+        using (Play play = AtLevelMap(passed: 1))
         {
-            play.Run("click GameUI/Canvas.HidePanel MissionPanel true");
-            DataRecord.SetMissionPass(1);
-            DataRecord.SetInt("Level1", 450);
-            string screen = play.Run("click GameUI/Canvas.ShowPanel MissionPanel", "show");
+            string screen = play.Run("show");
             Assert.Contains("Level1/Passed: \"已通关\"", screen);
             Assert.Contains("Level2/Current: \"当前关卡\"", screen);
             Assert.Contains("Level3/Locked: \"未开启\"", screen);
@@ -189,6 +191,68 @@ public class StoryModeTests
             play.Run("wait 62", "click FailPanel.OnHome", "wait 0.5");
             Assert.Equal("Main", Application.loadedLevelName);
             Assert.False(Play.Shown("GameRunPanel"));
+        }
+    }
+}
+
+public class StoryModeRuleTests
+{
+    [Fact]
+    public void TheTargetIsLevelScoreTimesRateAndRoleBonusRoundedDownToHundreds()
+    {
+        // Role 3 at level 0: ScoreUp 0.2 gives a bonus rate of 0.1 and TimeUp 5 more seconds.
+        // Level 4 is map Level_1-4_Map: rate 3.5, level score 350; 350 x 3.6 = 1260 -> 1200.
+        using (Play play = StoryModeTests.AtLevelMap(3, passed: 3))
+        {
+            StoryModeTests.StartLevel(play, 4);
+            Assert.Equal("1-4", MapManager.Instance._levelIdAll[3]);
+            Assert.Equal(350, MapManager.Instance.CurrLevelScore);
+            Assert.Equal(3.5f, MapManager.Instance.LevelRate);
+            Assert.Equal(1, MapManager.Instance.GetCurrentChapterId());
+            Assert.Equal("StoneBig", LevelCreator.Instance.transform.GetChild(0).name);
+            Assert.Equal(1200, GameManager.Instance.GetScoreTarget());
+            Assert.Equal("0 / 1200", Play.TextOf(Play.Panel("GameRunPanel"), "Score"));
+            Assert.Equal("64", Play.TextOf(Play.Panel("GameRunPanel"), "Time/CountDown"));
+        }
+    }
+
+    [Fact]
+    public void CombosFinishAtFiveFifteenAndTwentyOnly()
+    {
+        Engine.Reset();
+        GameManager game = new GameObject("Managers").AddComponent<GameManager>();
+        Assert.Equal(new[] { 0, 1, 2, -1, -1 }, new[] { game.IsFinishCombo(5), game.IsFinishCombo(15), game.IsFinishCombo(20), game.IsFinishCombo(6), game.IsFinishCombo(0) });
+        Assert.Equal(20, game.GetMaxComboNum());
+    }
+
+    [Fact]
+    public void MapItemsAndPickableRowsParseAndItemsOutsideTheMapAreaAreFound()
+    {
+        Engine.Reset();
+        Map_Data map = new Map_Data();
+        map.RequestData("{\"background\": \"bg_c2_7\", \"easy_hard_rate\": 1.5, \"pickables\": [" +
+            "{\"staticId\": 4, \"x\": 320, \"y\": 128.5, \"scale\": 1.5, \"throughType\": \"贯穿\", \"pieceScoreType\": \"总和\", \"piecesInScore\": 3}]}");
+        PickableRandomData item = Assert.Single(map.mPickableList);
+        Assert.Equal(new object[] { 4, 320f, 128.5f, 1.5f, "贯穿", "总和", 3 },
+            new object[] { item.staticId, item.x, item.y, item.scale, item.throughType, item.pieceScoreType, item.piecesInScore });
+
+        new GameObject("GameSystem").AddComponent<ConfigManager>();
+        PickableConfigData row = ConfigManager.Instance.GetPickableConfig(3);
+        Assert.Equal("GoldBig", row._prefab);
+        Assert.Equal(new[] { 400f, 600f }, row._scoreRange);
+        Assert.Null(ConfigManager.Instance.GetPickableConfig(99));
+
+        // A 1 x 1 cell item is 32 pixels: wholly inside the 1280 x 512 area or in the wall.
+        GameObject gold = Object.Instantiate(Resources.Load<GameObject>("items/GoldSmall"));
+        foreach (Vector3 inside in new[] { new Vector3(16, 16, 0), new Vector3(1264, 496, 0) })
+        {
+            gold.transform.localPosition = inside;
+            Assert.False(UnityUtil.CheckObjectInBKWall(gold));
+        }
+        foreach (Vector3 outside in new[] { new Vector3(15, 200, 0), new Vector3(600, 497, 0), new Vector3(1265, 16, 0) })
+        {
+            gold.transform.localPosition = outside;
+            Assert.True(UnityUtil.CheckObjectInBKWall(gold));
         }
     }
 }
