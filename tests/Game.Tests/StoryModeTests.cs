@@ -1,15 +1,14 @@
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // Story mode: level map, loading a level, playing it, victory and failure.
 public class StoryModeTests
 {
     /// <summary>
-    /// A profile past the tutorial with the role owned and chosen, levels 1..passed passed with a
-    /// best score of 450, and the configs read, at the level map. The role screen (issue 4) is not on this branch: an inactive RoleRelatePanel stands in
-    /// for it, as GameManager and LoadingManager read its mode.
+    /// At the level map, configs read, the role owned and chosen, levels 1..passed passed (best
+    /// 450). The role screen (issue 4) is not on this branch: an inactive RoleRelatePanel stands
+    /// in for the one GameManager and LoadingManager read.
     /// </summary>
     internal static Play AtLevelMap(int roleId = 1, int coins = 0, int passed = 0)
     {
