@@ -55,6 +55,23 @@ public class ShopAndPaymentTests
     }
 
     [Fact]
+    public void AnItemButtonWithoutStockInARoundOpensTheShopWhichPausesTheClockTillClosed()
+    {
+        using (Play play = StoryModeTests.AtLevelMap())
+        {
+            StoryModeTests.StartLevel(play, 1);
+            play.Run("click GameRunPanel.OnHoneyPot");
+            Assert.True(Play.Shown("ShopPanel"));
+            Assert.True(GameManager.Instance.IsPaused);
+            play.Run("wait 3");
+            Assert.Equal("59", Play.TextOf(Play.Panel("GameRunPanel"), "Time/CountDown"));
+            play.Run("click ShopPanel.OnClose", "wait 2");
+            Assert.False(GameManager.Instance.IsPaused);
+            Assert.Equal("57", Play.TextOf(Play.Panel("GameRunPanel"), "Time/CountDown"));
+        }
+    }
+
+    [Fact]
     public void ATileCountsFromOneToTwentyForCoinItemsOnly()
     {
         using (Play play = Open(0, "ShopPanel"))

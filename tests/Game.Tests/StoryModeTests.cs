@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -6,28 +5,21 @@ using Xunit;
 public class StoryModeTests
 {
     /// <summary>
-    /// At the level map, configs read, the role owned and chosen, levels 1..passed passed (best
-    /// 450). The role screen (issue 4) is not on this branch: an inactive RoleRelatePanel stands
-    /// in for the one GameManager and LoadingManager read.
+    /// At the level map through the start screen and the role screen, levels 1..passed passed
+    /// (best 450); another role is owned and stepped to on the carousel.
     /// </summary>
     internal static Play AtLevelMap(int roleId = 1, int coins = 0, int passed = 0)
     {
-        DataRecord.CoinChangedCall = null;
-        DataRecord.roleIDChangedCall = null;
-        DataRecord.roleLvChangedCall = null;
         Play play = new Play(coins: coins);
-        GameObject role = new GameObject("RolePanel");
-        role.SetActive(false);
-        role.transform.SetParent(GameObject.Find("GameUI/Canvas").transform, false);
-        typeof(RoleRelatePanel).GetField("_mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, role.AddComponent<RoleRelatePanel>());
-        DataRecord.SetInt("RoleID", roleId);
+        play.Run("click LoadingPanelMain.OnPointerClick 0 0", "wait 3");
         DataRecord.SetRoleLevel(roleId, 0);
         for (int id = 1; id <= passed; id++)
         {
             DataRecord.SetMissionPass(id);
             DataRecord.SetInt("Level" + id, 450);
         }
-        play.Run("click GameSystem.InitCoroutine", "click GameUI/Canvas.HidePanel LoadingPanelMain", "click GameUI/Canvas.ShowPanel MissionPanel");
+        for (int id = 1; id < roleId; id++) play.Run("click RolePanel.OnLeftClick");
+        play.Run("click RolePanel.OnClickStartGame", "wait 0.5");
         return play;
     }
 
@@ -71,9 +63,9 @@ public class StoryModeTests
             Assert.Equal(" 通关后，\n开启隐藏黑夜关卡", Text("TipsPanel", "Tips"));
             play.Run("click TipsPanel.CloseTips", "click MissionPanel.OnBack", "wait 0.5");
             Assert.True(Play.Shown("MissionPanel"));
-            // The second Back leaves the map for the role panel (issue 4's prefab, not here).
             play.Run("click MissionPanel.OnBack");
             Assert.False(Play.Shown("MissionPanel"));
+            Assert.True(Play.Shown("RolePanel"));
         }
     }
 
@@ -189,7 +181,7 @@ public class StoryModeTests
 
             play.Run("wait 62", "click FailPanel.OnHome", "wait 0.5");
             Assert.Equal("Main", Application.loadedLevelName);
-            Assert.False(Play.Shown("GameRunPanel"));
+            Assert.True(Play.Shown("RolePanel"));
         }
     }
 }
