@@ -109,6 +109,12 @@ public static class Scenes
         managers.AddComponent<MapRandom>();
         managers.AddComponent<SceneEffectControl>().mSceneEffects = effects;
         managers.AddComponent<SpeedLevelManager>()._speedPerLevel = new[] { 600f, 450f, 300f, 200f, 120f };
-        managers.AddComponent<TutorialManager>();
+        // The tutorial's four swing stops (hook angle ranges, 0..360), the tap text at each stop,
+        // and the item texts by steps left (0 luck, 1 gold hand, 2 honey, 3 bomb).
+        TutorialManager tutorial = managers.AddComponent<TutorialManager>();
+        foreach (int[] range in new[] { new[] { 17, 23 }, new[] { 337, 343 }, new[] { 42, 48 }, new[] { 312, 318 } })
+            tutorial.list.Add(new angleRange { min = range[0], max = range[1] });
+        tutorial.clickStrList.AddRange(new[] { "点击屏幕，抓住大石头", "点击屏幕，抓住大金块", "点击屏幕，再抓一块大石头", "点击屏幕，抓住钻石" });
+        tutorial.strList.AddRange(new[] { "使用幸运草，这次得分翻倍", "使用点金手，石头变成金块", "使用蜂蜜罐，拉得更快", "石头不值钱，用炸弹炸掉它" });
     }
 }

@@ -33,7 +33,10 @@ public class TutorialManager : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		if(list.Count>0)
+		// The player's load replaces the scene's hook, so the new hook's pivot is taken once it exists.
+		if(hookTra == null && PlayerHook.Instance != null)
+			hookTra = PlayerHook.Instance.hookParent.transform;
+		if(list.Count>0 && hookTra != null)
 		{
 			// Each step fires once, when the hook's z angle is strictly between the first range's
 			// min and max, and is then removed from the list.

@@ -367,6 +367,9 @@ namespace UnityEngine
                 return;
             }
             coroutines.Remove(co);
+            // As in Unity, a coroutine waiting on this one resumes in the same frame it ends.
+            foreach (Coroutine w in coroutines.ToArray())
+                if (w.waiting == (object)co && !w.done && !w.stopped && !w.owner.destroyed && w.owner.go.activeInHierarchy) Advance(w);
         }
 
         static void RunCoroutines(bool endOfFrame)
