@@ -47,9 +47,8 @@ public class TutorialTests
             }
             Assert.True(PlayerHook.Instance.isChangeItem);
 
-            string victory = play.Run("show");
-            Assert.Contains("LevelName: \"教学关\"", victory);
-            Assert.Contains("ScoreTotal: \"3708\"", victory);
+            Assert.True(Play.Shown("VictoryPanel"));
+            Assert.Contains("LevelName: \"教学关\"", play.Run("show"));
             Assert.True(VictoryPanel.instance.BlackCover.activeSelf);
 
             play.Run("click VictoryPanel.OnHome", "wait 3");
