@@ -298,11 +298,12 @@ public class ServicesToolsAudioTests
             Debug.Errors.Clear();
             random.AddCandidate("", 1); random.AddCandidate("Gold", 2); random.AddCandidate("Stone", 0);
             random.ChangeWeight("Gold", -1); random.ChangeWeight("Stone", 2); random.DeleteCandidate("Stone");
-            Assert.Equal(6, Debug.Errors.Count);
+            random.AddCandidate("NoSuchItem", 1); random.AddCandidate("Diamond", 1);   // only prefabs in Resources/items
+            Assert.Equal(7, Debug.Errors.Count);
             random.ChangeWeight("Gold", 3);
-            Assert.Equal(3, random._randomData._serializableCandidates.Single()._pickableWeight);
+            Assert.Equal(3, random._randomData._serializableCandidates[0]._pickableWeight);
             random.DeleteCandidate("Gold");
-            Assert.Empty(random._randomData._serializableCandidates);
+            Assert.Equal("Diamond", random._randomData._serializableCandidates.Single()._pickableName);
         }
     }
 }
