@@ -42,6 +42,9 @@ public class RoleScreenTests
             Assert.Equal(0.8f, Scale(3));
             Assert.Equal(2 * rc.posRight, At(6));
             Assert.Equal(0.4f, Scale(6));
+            var sounds = (System.Collections.Generic.Dictionary<AudioController.AudioType, AndroidAudioBypass.BypassAudioSource>)typeof(AudioController)
+                .GetField("audioDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AudioController.Instance);
+            Assert.True(sounds[AudioController.AudioType.xr_xdl].IsPlaying);   // the voice of the role that came in
 
             string screen = play.Run("click RolePanel.OnLeftClick", "wait 1.2", "show");
             Assert.Contains("Property/Name: \"太空熊\"", screen);
