@@ -106,7 +106,16 @@ public static class Scenes
         map.mSceneAbove = above;
         map.mSceneBelow = below;
         map.mSceneBorder = border;
-        managers.AddComponent<MapRandom>();
+        // Endless mode: 6..8 treasures then 2..3 trash or props (at most 11 items, so the 1x1 items
+        // always find a free cell), and the target share of the map score for hard levels 0..29.
+        MapRandom random = managers.AddComponent<MapRandom>();
+        random.treasureDownNum = 6;
+        random.treasureUpNum = 9;
+        random.transhDownNum = 2;
+        random.transhUpNum = 4;
+        random.mLevelHardAll = new float[30];
+        for (int i = 0; i < 30; i++)
+            random.mLevelHardAll[i] = 0.3f + 0.02f * i;
         managers.AddComponent<SceneEffectControl>().mSceneEffects = effects;
         managers.AddComponent<SpeedLevelManager>()._speedPerLevel = new[] { 600f, 450f, 300f, 200f, 120f };
         managers.AddComponent<TutorialManager>();

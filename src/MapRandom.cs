@@ -78,6 +78,9 @@ public class MapRandom : MonoBehaviour
 
     public List<Vector3> posList = new List<Vector3>();
 
+    // The rolled data of each placed item, in randomDataList order, kept for a refresh.
+    private List<PickableData> finalDataList = new List<PickableData>();
+
     private RectTransform _mapRoot;
 
     private GameObject[] objList;
@@ -206,6 +209,7 @@ public class MapRandom : MonoBehaviour
 
         posList.Clear();
         randomDataList.Clear();
+        finalDataList.Clear();
         // Random.Range with ints excludes the upper bound, so limitNum falls in [treasureDownNum,
         // treasureUpNum - 1], e.g. 15..19 with the defaults.
         limitScore = Random.Range(2000, 3000);
@@ -407,12 +411,15 @@ public class MapRandom : MonoBehaviour
             if (randomDataList[i]._pickableData != null && !isRefresh)
             {
                 // The upper bounds are exclusive, so with the defaults 5 and 10 the score rolls
-                // 5..9. Skipping this on refresh keeps the earlier rolls.
-                randomDataList[i]._pickableData._scoreFinal = Random.Range(randomDataList[i]._pickableData._scoreMin, randomDataList[i]._pickableData._scoreMax);
-                randomDataList[i]._pickableData._goldFinal = Random.Range(randomDataList[i]._pickableData._goldMin, randomDataList[i]._pickableData._goldMax);
-                MapManager.Instance.CurrLevelScore += randomDataList[i]._pickableData._scoreFinal;
+                // 5..9. Each item rolls into its copy's own data (the prefab's data is shared by
+                // every copy of it); skipping this on refresh keeps the earlier rolls.
+                PickableData data = pickableObj.GetComponent<Pickable>()._pickableData;
+                data._scoreFinal = Random.Range(data._scoreMin, data._scoreMax);
+                data._goldFinal = Random.Range(data._goldMin, data._goldMax);
+                MapManager.Instance.CurrLevelScore += data._scoreFinal;
+                finalDataList.Add(data);
             }
-            pickableObj.GetComponent<Pickable>()._pickableData = randomDataList[i]._pickableData;
+            pickableObj.GetComponent<Pickable>()._pickableData = i < finalDataList.Count ? finalDataList[i] : randomDataList[i]._pickableData;
             // Spawns one item per frame so loading progress can be shown between frames.
             yield return 0;
         }
