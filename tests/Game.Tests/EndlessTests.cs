@@ -12,7 +12,7 @@ public class EndlessTests
     /// <summary>From the start screen into endless mode with role 1 at level roleLevel; waits for the map.</summary>
     static string StartEndless(Play play, int roleLevel = 0)
     {
-        play.Run(Tap, "wait 3");
+        if (Play.Shown("LoadingPanelMain")) play.Run(Tap, "wait 3");
         DataRecord.SetRoleLevel(1, roleLevel);
         return play.Run("click RolePanel.OnClickStartUnLimitGame", "wait 5", "show");
     }
@@ -30,6 +30,11 @@ public class EndlessTests
     {
         using (Play play = new Play(tutorialDone: true))
         {
+            play.Run(Tap, "wait 3", "click RolePanel.OnLeftClick", "wait 1.2");
+            Assert.Contains("Tip: \"角色未购买！\"", play.Run("click RolePanel.OnClickStartUnLimitGame", "show"));
+            Assert.Equal("Main", Application.loadedLevelName);
+            play.Run("click RolePanel.OnRightClick", "wait 1.2");
+
             string screen = StartEndless(play, roleLevel: 2);
             MapRandom map = MapRandom.Instance;
             Assert.Equal("GameRunning", Application.loadedLevelName);
