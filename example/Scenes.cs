@@ -93,8 +93,8 @@ public static class Scenes
         managers.AddComponent<GameManager>();
         managers.AddComponent<LoadingManager>();
         MapManager map = managers.AddComponent<MapManager>();
-        map._levelIdAll = new[] { "1-1", "1-2", "1-3", "1-4", "1-5" };
-        map._levelRateAll = new[] { 2f, 2.5f, 3f, 3.5f, 4f };
+        map._levelIdAll = new[] { "1-1", "1-2", "1-3", "1-4", "1-5", "1-6" };
+        map._levelRateAll = new[] { 2f, 2.5f, 3f, 3.5f, 4f, 2f };
         map.mChapterDisplayDatas = new ChapterDisplayData[4];
         for (int i = 0; i < 4; i++)
             map.mChapterDisplayDatas[i] = new ChapterDisplayData

@@ -110,6 +110,8 @@ public class MapManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        // 关卡物品建在LevelCreator下（UnityUtil.CreatePickable），它就是地图根
+        _mapRoot = LevelCreator.Instance.GetComponent<RectTransform>();
     }
 
     IEnumerator LoadMap(int levelIndex)

@@ -792,7 +792,7 @@ public class ScenesItemEffect : MonoBehaviour
         //GUI先显示得分，然后再按照阶梯加到最终得分得到
         GameManager.Instance.UpdateScore(
             scoreGet,
-            scoreGet * (int)PlayerHook.Instance.roleConfig.ScoreUp[DataRecord.GetRoleLevel(DataRecord.GetInt("RoleID"))]);
+            (int)(scoreGet * PlayerHook.Instance.roleConfig.ScoreUp[DataRecord.GetRoleLevel(DataRecord.GetInt("RoleID"))]));
 
         for (int i = effectObjList.Count - 1; i >= 0; i--)
         {
