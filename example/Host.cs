@@ -147,6 +147,9 @@ public class Host
         if (game != null && game.activeInHierarchy)
             foreach (Transform panel in game.transform)
                 if (panel.gameObject.activeSelf && panel.GetComponentsInChildren<Text>().Length > 0) ShowPanel(panel);
+        GameObject map = GameObject.Find("Game/Canvas/LevelCreator");
+        Pickable[] items = map == null ? new Pickable[0] : map.GetComponentsInChildren<Pickable>(true);
+        if (items.Length > 0) output.AppendLine("[Map] items " + items.Length + ", hidden " + items.Count(i => !i.gameObject.activeSelf));
     }
 
     void ShowPanel(Transform panel)
