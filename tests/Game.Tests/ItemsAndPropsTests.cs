@@ -18,7 +18,7 @@ public class ItemsAndPropsTests
         return play;
     }
 
-    /// <summary>Taps when the hook points at angle degrees (0 down, negative left), then waits till it is back.</summary>
+    /// <summary>Taps when the hook points at angle degrees (0 down, negative left); waits till it is back or holds.</summary>
     static void DropAt(Play play, float angle, bool reel = true)
     {
         while (System.Math.Abs((PlayerHook.Instance.hookParent.transform.eulerAngles.z - angle + 540) % 360 - 180) > 0.8f) play.Run("wait 0.01");
@@ -70,7 +70,7 @@ public class ItemsAndPropsTests
             Assert.Equal("0", Text("Items/Honey/Num"));
             Assert.False(Active("Items/Honey/Tip"));
             Assert.InRange(PlayerHook.Instance.backSpeedUpDuration, 15.9f, 16f);
-            DropAt(play, -48, false);
+            DropAt(play, -46, false);
             Assert.Equal(600f, PlayerHook.Instance.backSpeed);
             play.Run("wait 6");
             Assert.Equal(PlayerHook.Instance.backSpeedUpDuration / 16, Bar("Honey"), 3);
@@ -102,14 +102,14 @@ public class ItemsAndPropsTests
     {
         using (Play play = Running(1, 1))
         {
-            DropAt(play, -48, false);
+            DropAt(play, -46, false);
             play.Run("click GameRunPanel.OnGoldHand");
             Assert.Equal("0", Text("Items/GoldHand/Num"));
             Assert.False(Active("Items/GoldHand/Tip"));
             Assert.True(Active("Buffs/GoldHand"));
             Assert.Null(At(395, 359));
             Assert.NotNull(GameObject.Find("LevelCreator/GoldMiddle(Clone)"));
-            DropAt(play, -48);
+            while (PlayerHook.Instance.isCatchBack) play.Run("wait 0.01");
             Assert.InRange(Score, 150, 250);
             Assert.Equal(17, LevelCreator.Instance.GetComponentsInChildren<Pickable>().Length);
         }
@@ -123,7 +123,7 @@ public class ItemsAndPropsTests
             play.Run("click GameRunPanel.OnBit");
             Assert.Equal(0, DataRecord.GetItem(ItemType.金刚钻));
             Assert.True(Active("Buffs/Bit"));
-            DropAt(play, -48);
+            DropAt(play, -46);
             Assert.NotNull(At(395, 359));
             Assert.Equal("0 / 400", Text("Score"));
             Assert.Equal(18, LevelCreator.Instance.GetComponentsInChildren<Pickable>().Length);
@@ -166,12 +166,14 @@ public class ItemsAndPropsTests
         using (Play play = Running(6, 0, roleLevel: 1))
         {
             Assert.Equal(32, LevelCreator.Instance.GetComponentsInChildren<Pickable>(true).Length);
+            // The bomb takes the two items in its range with it, for no score.
             DropAt(play, -70);
             Assert.Null(At(227, 430));
             Assert.Null(At(150, 470));
             Assert.Null(At(160, 370));
             Assert.Equal(0, Score);
 
+            // The wire clears its column 0.5 s later: 201 + 50, and the role's 5 % of it.
             DropAt(play, -50, false);
             Assert.NotNull(At(303, 100));
             play.Run("wait 0.5");
@@ -179,11 +181,13 @@ public class ItemsAndPropsTests
             Assert.Null(At(303, 100));
             Assert.Equal(251 + 12, Score);
 
+            // The magnet pulls in two golds and is reeled in for their sum, 76 + 50.
             DropAt(play, -30);
             Assert.Null(At(360, 230));
             Assert.Null(At(380, 140));
             Assert.Equal(263 + 126 + 6, Score);
 
+            // The lamp hides the items in its range till it is caught, then fades them in.
             Assert.False(At(580, 70).activeSelf);
             DropAt(play, -10);
             play.Run("wait 1.5");
@@ -191,6 +195,7 @@ public class ItemsAndPropsTests
             Assert.Equal(Color.white, At(540, 85).GetComponent<SpriteRenderer>().color);
             Assert.True(At(564, 147).transform.FindChild("Halo").gameObject.activeSelf);
 
+            // The spray fades the items in its range; caught, it shows them again and scores 50.
             Assert.True(At(890, 115).GetComponent<SpriteRenderer>().color.a < 1);
             DropAt(play, 30);
             Assert.Equal(1f, At(890, 115).GetComponent<SpriteRenderer>().color.a);
@@ -211,6 +216,8 @@ public class ItemsAndPropsTests
             DropAt(play, 10);
             Assert.True(snake == null);
             Assert.Equal(80, Score);
+            // A caught gear waits with its effect shown, then rolls right: it destroys the stone in
+            // its row, sets off the bomb there (which blows up the gold above) and goes at its end.
             GameObject gear = At(977, 297);
             DropAt(play, 50);
             Assert.Equal(new Vector3(977, 297, 0), gear.transform.localPosition);
