@@ -147,8 +147,9 @@ public class Host
         if (game != null && game.activeInHierarchy)
             foreach (Transform panel in game.transform)
                 if (panel.gameObject.activeSelf && panel.GetComponentsInChildren<Text>().Length > 0) ShowPanel(panel);
-        GameObject map = GameObject.Find("Game/Canvas/LevelCreator");
-        Pickable[] items = map == null ? new Pickable[0] : map.GetComponentsInChildren<Pickable>(true);
+        // The story map's items lie under LevelCreator, endless mode's and the editor's under MapRoot.
+        Pickable[] items = new[] { GameObject.Find("Game/Canvas/LevelCreator"), GameObject.Find("MapRoot") }
+            .Where(m => m != null).SelectMany(m => m.GetComponentsInChildren<Pickable>(true)).ToArray();
         if (items.Length > 0) output.AppendLine("[Map] items " + items.Length + ", hidden " + items.Count(i => !i.gameObject.activeSelf));
     }
 
