@@ -30,7 +30,7 @@ namespace UnityEngine
         public static readonly List<Exception> Exceptions = new List<Exception>();
         /// <summary>Debug.Log lines go to stderr only when this is on.</summary>
         public static bool Verbose;
-        /// <summary>Set by exitGame (the SDK stand-in) or Application.Quit: the host ends its run.</summary>
+        /// <summary>Set by exitGame (the SDK stand-in): the host ends its run.</summary>
         public static bool QuitRequested;
         public static event Action<float> TweenUpdate;
         static readonly List<Action> posted = new List<Action>();
@@ -285,35 +285,31 @@ namespace UnityEngine
             Component c = obj as Component;
             if (c != null)
             {
-                MonoBehaviour b = c as MonoBehaviour;
-                if (b != null)
-                {
-                    Disable(b);
-                    StopCoroutines(b, null);
-                    if (b.awoken) Call(b, "OnDestroy", null);
-                    behaviours.Remove(b);
-                }
-                c.destroyed = true;
+                End(c);
                 c.go.components.Remove(c);
                 return;
             }
             obj.destroyed = true;
         }
 
+        /// <summary>A component's end: OnDisable if enabled, its coroutines stopped, OnDestroy if awoken.</summary>
+        static void End(Component c)
+        {
+            MonoBehaviour b = c as MonoBehaviour;
+            if (b != null)
+            {
+                Disable(b);
+                StopCoroutines(b, null);
+                if (b.awoken) Call(b, "OnDestroy", null);
+                behaviours.Remove(b);
+            }
+            c.destroyed = true;
+        }
+
         static void Kill(GameObject go)
         {
             foreach (Transform child in go.transform.children.ToArray()) Kill(child.go);
-            foreach (Component c in go.components.ToArray())
-            {
-                MonoBehaviour b = c as MonoBehaviour;
-                if (b != null && b.awoken)
-                {
-                    Call(b, "OnDestroy", null);
-                    behaviours.Remove(b);
-                    StopCoroutines(b, null);
-                }
-                c.destroyed = true;
-            }
+            foreach (Component c in go.components.ToArray()) End(c);
             go.destroyed = true;
         }
 

@@ -261,9 +261,7 @@ namespace UnityEngine
         }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>A running coroutine: the stack of nested enumerators and what it waits for.</summary>

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
         public static float smoothDeltaTime { get { return frameDelta; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
-        public static int frameCount { get { return Engine.frameCount; } }
         internal static void BeginFrame(float dt) { frameDelta = dt; time += dt; realtimeSinceStartup += dt; }
         internal static void Reset() { time = 0; realtimeSinceStartup = 0; frameDelta = 1f / 60f; inFixed = false; }
     }
@@ -35,7 +34,6 @@ namespace UnityEngine
         static readonly HashSet<int> buttons = new HashSet<int>();
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static readonly List<Touch> touches = new List<Touch>();
-        public static Vector3 mousePosition { get; set; }
         public static void SetMouseButtonDown(int button) { buttons.Add(button); }
         public static void SetKeyDown(KeyCode key) { keys.Add(key); }
         public static void AddTouch(Touch t) { touches.Add(t); }
@@ -68,7 +66,6 @@ namespace UnityEngine
         public static string loadedLevelName { get; internal set; }
         public static int loadedLevel { get; internal set; }
         public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.LoadLevelAsync(levelName); }
-        public static void Quit() { Engine.QuitRequested = true; }
     }
 
     /// <summary>PlayerPrefs: strings by key, read from and saved to the file the host names.</summary>
@@ -92,10 +89,7 @@ namespace UnityEngine
             string v;
             return values.TryGetValue(key, out v) ? v : defaultValue;
         }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteAll() { values.Clear(); }
         public static void Save()
         {
             if (FilePath == null) return;
@@ -129,14 +123,12 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { linesDrawn++; }
     }
 
-    /// <summary>No network here: every request ends at once with an empty text and an error.</summary>
+    /// <summary>No network here: every request ends at once with an empty text.</summary>
     public sealed class WWW : IDisposable
     {
         public readonly string url;
         public WWW(string url) { this.url = url; }
         public string text { get { return ""; } }
-        public string error { get { return "no network"; } }
-        public bool isDone { get { return true; } }
         public void Dispose() { }
     }
 }

@@ -20,9 +20,7 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-        public int GetSiblingIndex() { return parent_ == null ? Engine.roots.IndexOf(go) : parent_.children.IndexOf(this); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetSiblingIndex(int index)
         {
             if (parent_ == null) return;
@@ -44,7 +42,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform Find(string name) { return FindChild(name); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
