@@ -49,6 +49,7 @@ public class Host
             case "tap":
                 Input.SetMouseButtonDown(0);
                 Input.AddTouch(new Touch { phase = TouchPhase.Began });
+                PointerClick();
                 Engine.Step(FrameTime);
                 break;
             case "key":
@@ -77,6 +78,8 @@ public class Host
         string objectName = words[1].Substring(0, dot), method = words[1].Substring(dot + 1);
         GameObject go = Find(objectName);
         if (go == null) { output.AppendLine("no active object " + objectName); return; }
+        // Payment results come only from the payment SDK, never from the player.
+        if (go.GetComponent<JavaInterface>() != null) { output.AppendLine("refused: " + objectName + " takes payment results from the SDK only"); return; }
         string[] args = words.Skip(2).ToArray();
         foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
         {
@@ -90,6 +93,16 @@ public class Host
             return;
         }
         output.AppendLine("no method " + method + " on " + objectName);
+    }
+
+    /// <summary>A tap also reaches the topmost active panel under the UI root that takes pointer clicks.</summary>
+    static void PointerClick()
+    {
+        GameObject ui = GameObject.Find("GameUI/Canvas");
+        if (ui == null) return;
+        IPointerClickHandler handler = ui.transform.Cast<Transform>().Reverse().Where(t => t.gameObject.activeSelf)
+            .Select(t => t.GetComponent<IPointerClickHandler>()).FirstOrDefault(h => h != null);
+        if (handler != null) handler.OnPointerClick(new PointerEventData(EventSystem.current));
     }
 
     /// <summary>An active object by name or path; an instantiated panel answers to its prefab's name too.</summary>
@@ -124,6 +137,7 @@ public class Host
                     if (b.label == label)
                     {
                         MethodInfo m = c.GetType().GetMethod(b.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        if (m == null) { output.AppendLine("no method " + b.method + " on " + words[1]); return; }
                         try { m.Invoke(c, null); }
                         catch (TargetInvocationException e) { Engine.LogException(e.InnerException); }
                         Engine.Step(FrameTime);

@@ -7,7 +7,7 @@ using Xunit;
 // Endless mode: random maps from the items/ prefabs, the target building up over the run, revives.
 public class EndlessTests
 {
-    const string Tap = "click LoadingPanelMain.OnPointerClick 0 0";
+    const string Tap = "tap";
 
     /// <summary>From the start screen into endless mode with role 1 at level roleLevel; waits for the map.</summary>
     static string StartEndless(Play play, int roleLevel = 0)

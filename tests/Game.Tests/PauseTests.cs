@@ -9,7 +9,7 @@ using AT = AudioController.AudioType;
 // restart and back to the role screen.
 public class PauseTests
 {
-    static readonly string[] ToLevel1 = { "click LoadingPanelMain.OnPointerClick 0 0", "wait 3", "click RolePanel.OnClickStartGame", "wait 1",
+    static readonly string[] ToLevel1 = { "tap", "wait 3", "click RolePanel.OnClickStartGame", "wait 1",
         "click Level1.OnChoose", "click MissionPanel.OnGameStart", "wait 4" };
 
     static bool On(string path) { return Play.Panel("PausePanel").transform.FindChild(path).gameObject.activeSelf; }

@@ -3,7 +3,7 @@ using Xunit;
 
 public class RoleScreenTests
 {
-    const string Tap = "click LoadingPanelMain.OnPointerClick 0 0";
+    const string Tap = "tap";
 
     static Vector3 At(int role) { return RoleCreator.Instance.Roles[role].transform.localPosition; }
     static float Scale(int role) { return RoleCreator.Instance.Roles[role].transform.localScale.x; }

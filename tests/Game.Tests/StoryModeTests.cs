@@ -11,7 +11,7 @@ public class StoryModeTests
     internal static Play AtLevelMap(int roleId = 1, int coins = 0, int passed = 0)
     {
         Play play = new Play(coins: coins);
-        play.Run("click LoadingPanelMain.OnPointerClick 0 0", "wait 3");
+        play.Run("tap", "wait 3");
         DataRecord.SetRoleLevel(roleId, 0);
         for (int id = 1; id <= passed; id++)
         {

@@ -4,7 +4,7 @@ using Xunit;
 // The first run's tutorial: the tutorial level, its item steps, the guided role and level screens.
 public class TutorialTests
 {
-    const string Tap = "click LoadingPanelMain.OnPointerClick 0 0";
+    const string Tap = "tap";
 
     /// <summary>A new profile, tapped through the start screen to the tutorial's first swing stop.</summary>
     static Play AtFirstStop()
