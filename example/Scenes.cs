@@ -93,8 +93,11 @@ public static class Scenes
         managers.AddComponent<GameManager>();
         managers.AddComponent<LoadingManager>();
         MapManager map = managers.AddComponent<MapManager>();
-        map._levelIdAll = new[] { "1-1", "1-2", "1-3", "1-4", "1-5", "1-6" };
-        map._levelRateAll = new[] { 2f, 2.5f, 3f, 3.5f, 4f, 2f };
+        // 40 story levels, 10 a chapter: ids "1-1" .. "4-10"; each map's easy_hard_rate fills its rate.
+        map._levelIdAll = new string[40];
+        for (int i = 0; i < 40; i++)
+            map._levelIdAll[i] = (i / 10 + 1) + "-" + (i % 10 + 1);
+        map._levelRateAll = new float[40];
         map.mChapterDisplayDatas = new ChapterDisplayData[4];
         for (int i = 0; i < 4; i++)
             map.mChapterDisplayDatas[i] = new ChapterDisplayData

@@ -208,6 +208,30 @@ public class StoryModeRuleTests
     }
 
     [Fact]
+    public void EveryStoryLevelHasAMapThatLoadsWhole()
+    {
+        // 40 levels, 10 a chapter; a map's background gives back its level id, every item lies
+        // inside the map area, and the chapter's scenery is set.
+        using (Play play = StoryModeTests.AtLevelMap())
+        {
+            StoryModeTests.StartLevel(play, 1);
+            MapManager map = MapManager.Instance;
+            Assert.Equal(40, map._levelIdAll.Length);
+            for (int level = 1; level <= 40; level++)
+            {
+                string id = (level - 1) / 10 + 1 + "-" + ((level - 1) % 10 + 1);
+                Assert.Equal(id, map._levelIdAll[level - 1]);
+                map.LoadMapCoroutine(level);
+                play.Run("wait 1");
+                Assert.True(map.MapLoadingDone, id);
+                Assert.Equal(id, map._levelIdAll[level - 1]);
+                Assert.Equal(map.PickableTotal, LevelCreator.Instance.GetComponentsInChildren<Pickable>().Length);
+                Assert.Equal("c" + ((level - 1) / 10 + 1) + "_above", map.mSceneAbove.sprite.name);
+            }
+        }
+    }
+
+    [Fact]
     public void CombosFinishAtFiveFifteenAndTwentyOnly()
     {
         Engine.Reset();
