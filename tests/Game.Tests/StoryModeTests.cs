@@ -219,14 +219,15 @@ public class StoryModeRuleTests
             Assert.Equal(40, map._levelIdAll.Length);
             for (int level = 1; level <= 40; level++)
             {
-                string id = (level - 1) / 10 + 1 + "-" + ((level - 1) % 10 + 1);
+                int chapter = (level - 1) / 10 + 1;
+                string id = chapter + "-" + ((level - 1) % 10 + 1);
                 Assert.Equal(id, map._levelIdAll[level - 1]);
                 map.LoadMapCoroutine(level);
                 play.Run("wait 1");
                 Assert.True(map.MapLoadingDone, id);
                 Assert.Equal(id, map._levelIdAll[level - 1]);
                 Assert.Equal(map.PickableTotal, LevelCreator.Instance.GetComponentsInChildren<Pickable>().Length);
-                Assert.Equal("c" + ((level - 1) / 10 + 1) + "_above", map.mSceneAbove.sprite.name);
+                Assert.Equal("c" + chapter + "_above", map.mSceneAbove.sprite.name);
             }
         }
     }
