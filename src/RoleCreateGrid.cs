@@ -103,13 +103,8 @@ public class RoleCreateGrid : MonoBehaviour
         {
             return;
         }
-        // When the change is not about the current role, id 1 is used, so only card 1 reacts.
-        int id = 1;
-        if (isCurID)
-        {
-            id = DataRecord.GetInt("RoleID", 1);
-        }
-        if (hd != null && id != hd.heroId)
+        // Only the card of the role whose level changed reacts.
+        if (hd != null && rolid != hd.heroId)
         {
             return;
         }

@@ -127,4 +127,15 @@ public class RoleScreenTests
             Assert.Equal(RoleCreator.Instance.posCur, At(6));
         }
     }
+
+    [Fact]
+    public void ARoleUnlockedWhileAnotherIsShownGetsItsLevelOnItsOwnCard()
+    {
+        using (Play play = new Play(tutorialDone: true))
+        {
+            string screen = play.Run(Tap, "wait 3", "click SDKLinkUI.giveUserReward {\"data\":[\"1_11_1\"]}", "show");
+            Assert.Equal(1, DataRecord.GetInt("RoleID"));
+            Assert.Contains("RoleCreator/role4/Lv: \"Lv 1\"", screen);
+        }
+    }
 }
