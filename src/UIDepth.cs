@@ -11,9 +11,13 @@ public class UIDepth : MonoBehaviour {
         if(isUI)
         {
             Canvas c = GetComponent<Canvas>();
-            // A canvas is added when absent, because overrideSorting has no effect without one.
+            // A canvas is added when absent, because overrideSorting has no effect without one;
+            // a nested canvas takes taps only through its own raycaster, so one is added with it.
             if (c == null)
+            {
                 c = gameObject.AddComponent<Canvas>();
+                gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
+            }
 
             c.overrideSorting = true;
             c.sortingOrder =order;

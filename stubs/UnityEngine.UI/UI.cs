@@ -107,6 +107,9 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour { }
 
+    /// <summary>Takes a canvas's taps in Unity; here it only marks that the canvas has one.</summary>
+    public class GraphicRaycaster : UIBehaviour { }
+
     public class GridLayoutGroup : UIBehaviour
     {
         public Vector2 cellSize = new Vector2(100, 100);

@@ -212,6 +212,7 @@ public class ServicesToolsAudioTests
             Assert.Equal(new[] { 0.84375f, 3.1604938f }, new[] { CanvasAdapter.adapterX, CanvasAdapter.adapterY });
             CanvasAdapter.adapterX = CanvasAdapter.adapterY = -1;
             Assert.True(ui.GetComponent<Canvas>().overrideSorting && ui.GetComponent<Canvas>().sortingOrder == 7 && sprite.sortingOrder == 3);
+            Assert.NotNull(ui.GetComponent<GraphicRaycaster>());   // the added canvas still takes taps
             Assert.NotEqual(Vector3.zero, shaker.transform.localPosition);
             play.Run("wait 0.2");
             Assert.NotEqual(Quaternion.identity, shaker.transform.localRotation);
