@@ -245,7 +245,7 @@ public class UIManager : MonoBehaviour
         Vector2 _out;
         // Returns zero when the screen point can't be mapped onto the source canvas plane.
         if (RectTransformUtility.ScreenPointToLocalPointInRectangle(fromTrans as RectTransform, _position,
-            fromTrans.GetComponent<Canvas>().GetComponent<Camera>(), out _out))
+            fromTrans.GetComponent<Canvas>().worldCamera, out _out))
         {
             return toTrans.TransformPoint(_out);
         }

@@ -102,6 +102,7 @@ namespace UnityEngine
         public bool overrideSorting;
         public float scaleFactor = 1f;
         public int sortingOrder;
+        public Camera worldCamera;
     }
 
     public class Collider2D : Behaviour
