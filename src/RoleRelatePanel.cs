@@ -259,7 +259,7 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
             DataRecord.SetRoleLevel(1, 0);
 
         roleIndex = DataRecord.GetInt("RoleID", 1);
-        if (animators.Length>roleIndex && animators[roleIndex] != null)
+        if (animators.Length>=roleIndex && animators[roleIndex-1] != null)
         {
             RoleToAnother1();
         }
@@ -365,12 +365,12 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
     private void roleIdleMoveLogic()
     {
         // Roughly once per 15 seconds of real time the remainder falls under 0.1, and then about
-        // one in five checks fires the idle-move trigger; every frame inside that 0.1-second
-        // window rolls again, so more than one roll can pass.
+        // one in five checks fires the idle-move trigger of a role that has an animator; every
+        // frame inside that 0.1-second window rolls again, so more than one roll can pass.
         float vvv = Time.realtimeSinceStartup % 15;
         if (vvv < 0.1f)
         {
-            if (Random.Range(0, 100) > 80)
+            if (Random.Range(0, 100) > 80 && animators[roleIndex - 1] != null)
             {
                 animators[roleIndex - 1].SetTrigger(toMoveIdle[roleIndex - 1]);
             }
@@ -610,7 +610,7 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
     }
     public void RoleTo()
     {
-        setToRole(DataRecord.GetInt("RoleID", 0));
+        setToRole(DataRecord.GetInt("RoleID", 1));
     }
     public void OnLeftClick()
     {
