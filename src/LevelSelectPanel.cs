@@ -194,13 +194,15 @@ public class LevelSelectPanel : MonoBehaviour {
 
 
         // Leaving the tutorial is saved and cleared here. The start button goes back under
-        // detailObj, where the tutorial had moved it.
+        // detailObj, where the tutorial had moved it, and the detail view the tutorial kept open
+        // is hidden now.
         if (UIManager.Instance.mTutorial)
         {
             DataRecord.SetBool( "tutorial",false);
             UIManager.Instance.mTutorial = false;
 
             this.btnStart.transform.SetParent(this.detailObj.transform);
+            this.HideLevelDatail();
         }
 
         UIManager.Instance.HidePanel("MissionPanel", true);
