@@ -19,7 +19,9 @@ public static class UnityExtensions
         T[] btns = target.GetComponentsInChildren<T>(includeInactive);
         for (int i = 0; i < btns.Length; ++i)
         {
-            children.Add(btns[i].gameObject);
+            // The lookup also finds the node's own component; the node itself stays.
+            if (btns[i].transform != target)
+                children.Add(btns[i].gameObject);
         }
 
         foreach (GameObject child in children)
