@@ -46,8 +46,8 @@ public class FailPanel : MonoBehaviour
     private PlayerLevelData curdata;
     
     /// <summary>
-    /// Subscriptions are made once here while OnEnable runs on every show; OnDestroy removes all
-    /// but updateAllRolePay.
+    /// Subscriptions are made once here while OnEnable runs on every show; OnDestroy removes them
+    /// all.
     /// </summary>
     private void Start()
     {
@@ -411,6 +411,7 @@ public class FailPanel : MonoBehaviour
         DataRecord.CoinChangedCall -= OnCoinChanged;
         DataRecord.roleIDChangedCall -= ChangeEnableRoles;
         DataRecord.roleLvChangedCall -= UpdateChangeData;
+        DataRecord.roleLvChangedCall -= updateAllRolePay;
     }
 
     private void OnCoinChanged(int num = 0)
