@@ -246,6 +246,7 @@ public class ShopPanel:MonoBehaviour {
                 GameManager.Instance.SetGamePaused(false);
         }
     }
+    private Coroutine rollCoroutine;
     /// <summary>
     /// 点道具显示描述
     /// </summary>
@@ -261,7 +262,10 @@ public class ShopPanel:MonoBehaviour {
             curObj.transform.localScale = Vector3.one;
         }
 
-        StartCoroutine(RollToCorrect(item));
+        // A slide still running for an earlier tap is stopped, so only the newest item is enlarged.
+        if (rollCoroutine != null)
+            StopCoroutine(rollCoroutine);
+        rollCoroutine = StartCoroutine(RollToCorrect(item));
 
         desText.text = str;
     }
