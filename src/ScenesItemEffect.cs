@@ -616,7 +616,8 @@ public class ScenesItemEffect : MonoBehaviour
     private void OnSetOtherItemVisable(bool vis)
     {
         //  获取范围内物体
-        if (effectObjList.Count == 0)
+        // Only hiding gathers them; fading in works through what was gathered, adding nothing twice.
+        if (effectObjList.Count == 0 && !vis)
         {
             GetEffectObjList();
         }

@@ -187,9 +187,11 @@ public class ItemsAndPropsTests
             Assert.Null(At(380, 140));
             Assert.Equal(263 + 126 + 6, Score);
 
-            // The lamp hides the items in its range till it is caught, then fades them in.
+            // The lamp hides the items in its range till it is caught, then fades them in over
+            // 50 fixed steps (about half way when the hook is back), once each.
             Assert.False(At(580, 70).activeSelf);
             DropAt(play, -10);
+            Assert.InRange(At(540, 85).GetComponent<SpriteRenderer>().color.a, 0.4f, 0.6f);
             play.Run("wait 1.5");
             Assert.True(At(580, 70).activeSelf);
             Assert.Equal(Color.white, At(540, 85).GetComponent<SpriteRenderer>().color);
