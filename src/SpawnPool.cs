@@ -97,9 +97,10 @@ public class SpawnPool : MonoBehaviour
                 break;
             }
         }
-        // The item goes into the free list even if it was not in activeList, so hiding it twice
-        // would let it be handed out twice.
-        poolList.Add(pi);
+        // The item goes into the free list once, so hiding it twice cannot let it be handed out
+        // twice.
+        if (!poolList.Contains(pi))
+            poolList.Add(pi);
         pi.transform.SetParent(transform);
         pi.gameObject.SetActive(false);
     }

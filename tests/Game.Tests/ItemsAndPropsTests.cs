@@ -160,6 +160,22 @@ public class ItemsAndPropsTests
     }
 
     [Fact]
+    public void ATipStillShownWhenTheRoundsPanelClearsTheScreenGoesBackToThePoolOnce()
+    {
+        using (Play play = Running(1, 0))
+        {
+            // A gift-code answer comes 1.5 s after the round ends: the fail panel hides its tip at
+            // 2 s, the tip's own hide follows at 2.5 s. Two tips later are two objects.
+            while (!GameManager.Instance.IsGameOver) play.Run("wait 0.1");
+            play.Run("wait 1.5", "click SDKLinkUI.onGotCDKeyData \"\"", "wait 1.5");
+            Assert.True(Play.Shown("FailPanel"));
+            string screen = play.Run("click SDKLinkUI.onGotCDKeyData \"\"", "click FailPanel.OnBuy", "show");
+            Assert.Contains("Tip: \"无效的操作！\"", screen);
+            Assert.Contains("Tip: \"金币不足!\"", screen);
+        }
+    }
+
+    [Fact]
     public void AreaPropsBlowUpClearPullHideAndFadeTheItemsInTheirRange()
     {
         // Role 1 at level 1: ScoreUp 0.05 of a catch or of the wire's row comes on top.
