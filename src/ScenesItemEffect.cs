@@ -435,7 +435,7 @@ public class ScenesItemEffect : MonoBehaviour
         ScenesItemEffect ste;
         for (int i = effectObjList.Count - 1; i >= 0; i--)
         {
-            ste = effectObjList[i].GetComponent<ScenesItemEffect>();
+            ste = effectObjList[i] != null ? effectObjList[i].GetComponent<ScenesItemEffect>() : null;
             // Hook logic stays paused while items are being pulled in and is released when the
             // list empties.
             if (!PlayerHook.Instance.logicPause)
