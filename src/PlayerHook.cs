@@ -504,7 +504,7 @@ public class PlayerHook : MonoBehaviour
     {
         if (isIgnoreTrash && isIgnoreTrashDuration > 0)
         {
-            isIgnoreTrashDuration -= Time.smoothDeltaTime;
+            isIgnoreTrashDuration -= Time.fixedDeltaTime;
         }
         else if (isIgnoreTrash && isIgnoreTrashDuration < 0)
         {
@@ -516,7 +516,7 @@ public class PlayerHook : MonoBehaviour
     {
         if (isSpeedUp && backSpeedUpDuration > 0)
         {
-            backSpeedUpDuration -= Time.smoothDeltaTime;
+            backSpeedUpDuration -= Time.fixedDeltaTime;
         }
         else if (isSpeedUp && backSpeedUpDuration < 0)
         {
@@ -528,7 +528,7 @@ public class PlayerHook : MonoBehaviour
     {
         if (isLaser && laserDuration > 0)
         {
-            laserDuration -= Time.smoothDeltaTime;
+            laserDuration -= Time.fixedDeltaTime;
         }
         else if (isLaser && laserDuration < 0)
         {
@@ -548,7 +548,7 @@ public class PlayerHook : MonoBehaviour
     {
         if (isChangeItem && isChangeItemDuration > 0)
         {
-            isChangeItemDuration -= Time.smoothDeltaTime;
+            isChangeItemDuration -= Time.fixedDeltaTime;
         }
         else if (isChangeItem && isChangeItemDuration < 0)
         {
@@ -560,7 +560,7 @@ public class PlayerHook : MonoBehaviour
     {
         if (doubleScore && doubleScoreDuration > 0)
         {
-            doubleScoreDuration -= Time.smoothDeltaTime;
+            doubleScoreDuration -= Time.fixedDeltaTime;
         }
         else if (doubleScore && doubleScoreDuration < 0)
         {

@@ -63,10 +63,11 @@ public class ItemsAndPropsTests
     [Fact]
     public void HoneyReelsAHeldItemAtTopSpeedForFifteenSecondsPlusItemUpWhileItsBarShrinks()
     {
-        // Role 1 at level 1: ItemUp 1, so 16 s, counted down by the frame time at each fixed step.
+        // Role 1 at level 1: ItemUp 1, so 16 s of play, counted down by the fixed step.
         using (Play play = Running(1, 1, roleLevel: 1))
         {
             play.Run("click GameRunPanel.OnHoneyPot");
+            float start = Time.time;
             Assert.Equal("0", Text("Items/Honey/Num"));
             Assert.False(Active("Items/Honey/Tip"));
             Assert.InRange(PlayerHook.Instance.backSpeedUpDuration, 15.9f, 16f);
@@ -74,8 +75,8 @@ public class ItemsAndPropsTests
             Assert.Equal(600f, PlayerHook.Instance.backSpeed);
             play.Run("wait 6");
             Assert.Equal(PlayerHook.Instance.backSpeedUpDuration / 16, Bar("Honey"), 3);
-            Assert.InRange(Bar("Honey"), 0.4f, 0.8f);
-            play.Run("wait 14");
+            Assert.Equal(1 - (Time.time - start) / 16, Bar("Honey"), 2);
+            play.Run("wait " + (start + 16.1f - Time.time));
             Assert.False(Active("Buffs/Honey"));
             DropAt(play, -32, false);
             Assert.Equal(450f, PlayerHook.Instance.backSpeed);
