@@ -503,7 +503,7 @@ public class ScenesItemEffect : MonoBehaviour
         {
             if (pauseTime > 0)
             {
-                pauseTime -= Time.smoothDeltaTime;
+                pauseTime -= Time.fixedDeltaTime;
                 if (!gearEffect.activeSelf)
                     gearEffect.SetActive(true);
             }
@@ -678,7 +678,7 @@ public class ScenesItemEffect : MonoBehaviour
         }
         if (sprayDuration > 0)
         {
-            sprayDuration -= Time.smoothDeltaTime;
+            sprayDuration -= Time.fixedDeltaTime;
             if (sprayObj != null && sprayObj.activeSelf != isSpray)
             {
                 sprayObj.SetActive(isSpray);
@@ -727,7 +727,7 @@ public class ScenesItemEffect : MonoBehaviour
         GameObject addtimeObj = SpawnPool.Instance.ShowPoolItem(prefabType.获得时间).gameObject;
         Vector3 addTimePos=UIManager.transformPosition(UIManager.transfromType.从Game到UI, transform.position);
         addtimeObj.transform.position = addTimePos;
-        Destroy(gameObject);
+        Destroy(gameObject, 0.3f);
     }
     /// <summary>
     /// 拆电线技能
