@@ -435,7 +435,7 @@ public class ScenesItemEffect : MonoBehaviour
         ScenesItemEffect ste;
         for (int i = effectObjList.Count - 1; i >= 0; i--)
         {
-            ste = effectObjList[i].GetComponent<ScenesItemEffect>();
+            ste = effectObjList[i] != null ? effectObjList[i].GetComponent<ScenesItemEffect>() : null;
             // Hook logic stays paused while items are being pulled in and is released when the
             // list empties.
             if (!PlayerHook.Instance.logicPause)
@@ -503,7 +503,7 @@ public class ScenesItemEffect : MonoBehaviour
         {
             if (pauseTime > 0)
             {
-                pauseTime -= Time.smoothDeltaTime;
+                pauseTime -= Time.fixedDeltaTime;
                 if (!gearEffect.activeSelf)
                     gearEffect.SetActive(true);
             }
@@ -616,7 +616,8 @@ public class ScenesItemEffect : MonoBehaviour
     private void OnSetOtherItemVisable(bool vis)
     {
         //  获取范围内物体
-        if (effectObjList.Count == 0)
+        // Only hiding gathers them; fading in works through what was gathered, adding nothing twice.
+        if (effectObjList.Count == 0 && !vis)
         {
             GetEffectObjList();
         }
@@ -677,7 +678,7 @@ public class ScenesItemEffect : MonoBehaviour
         }
         if (sprayDuration > 0)
         {
-            sprayDuration -= Time.smoothDeltaTime;
+            sprayDuration -= Time.fixedDeltaTime;
             if (sprayObj != null && sprayObj.activeSelf != isSpray)
             {
                 sprayObj.SetActive(isSpray);
@@ -726,7 +727,7 @@ public class ScenesItemEffect : MonoBehaviour
         GameObject addtimeObj = SpawnPool.Instance.ShowPoolItem(prefabType.获得时间).gameObject;
         Vector3 addTimePos=UIManager.transformPosition(UIManager.transfromType.从Game到UI, transform.position);
         addtimeObj.transform.position = addTimePos;
-        Destroy(gameObject);
+        Destroy(gameObject, 0.3f);
     }
     /// <summary>
     /// 拆电线技能

@@ -63,10 +63,11 @@ public class ItemsAndPropsTests
     [Fact]
     public void HoneyReelsAHeldItemAtTopSpeedForFifteenSecondsPlusItemUpWhileItsBarShrinks()
     {
-        // Role 1 at level 1: ItemUp 1, so 16 s, counted down by the frame time at each fixed step.
+        // Role 1 at level 1: ItemUp 1, so 16 s of play, counted down by the fixed step.
         using (Play play = Running(1, 1, roleLevel: 1))
         {
             play.Run("click GameRunPanel.OnHoneyPot");
+            float start = Time.time;
             Assert.Equal("0", Text("Items/Honey/Num"));
             Assert.False(Active("Items/Honey/Tip"));
             Assert.InRange(PlayerHook.Instance.backSpeedUpDuration, 15.9f, 16f);
@@ -74,8 +75,8 @@ public class ItemsAndPropsTests
             Assert.Equal(600f, PlayerHook.Instance.backSpeed);
             play.Run("wait 6");
             Assert.Equal(PlayerHook.Instance.backSpeedUpDuration / 16, Bar("Honey"), 3);
-            Assert.InRange(Bar("Honey"), 0.4f, 0.8f);
-            play.Run("wait 14");
+            Assert.Equal(1 - (Time.time - start) / 16, Bar("Honey"), 2);
+            play.Run("wait " + (start + 16.1f - Time.time));
             Assert.False(Active("Buffs/Honey"));
             DropAt(play, -32, false);
             Assert.Equal(450f, PlayerHook.Instance.backSpeed);
@@ -160,6 +161,22 @@ public class ItemsAndPropsTests
     }
 
     [Fact]
+    public void ATipStillShownWhenTheRoundsPanelClearsTheScreenGoesBackToThePoolOnce()
+    {
+        using (Play play = Running(1, 0))
+        {
+            // A gift-code answer comes 1.5 s after the round ends: the fail panel hides its tip at
+            // 2 s, the tip's own hide follows at 2.5 s. Two tips later are two objects.
+            while (!GameManager.Instance.IsGameOver) play.Run("wait 0.1");
+            play.Run("wait 1.5", "click SDKLinkUI.onGotCDKeyData \"\"", "wait 1.5");
+            Assert.True(Play.Shown("FailPanel"));
+            string screen = play.Run("click SDKLinkUI.onGotCDKeyData \"\"", "click FailPanel.OnBuy", "show");
+            Assert.Contains("Tip: \"无效的操作！\"", screen);
+            Assert.Contains("Tip: \"金币不足!\"", screen);
+        }
+    }
+
+    [Fact]
     public void AreaPropsBlowUpClearPullHideAndFadeTheItemsInTheirRange()
     {
         // Role 1 at level 1: ScoreUp 0.05 of a catch or of the wire's row comes on top.
@@ -187,9 +204,11 @@ public class ItemsAndPropsTests
             Assert.Null(At(380, 140));
             Assert.Equal(263 + 126 + 6, Score);
 
-            // The lamp hides the items in its range till it is caught, then fades them in.
+            // The lamp hides the items in its range till it is caught, then fades them in over
+            // 50 fixed steps (about half way when the hook is back), once each.
             Assert.False(At(580, 70).activeSelf);
             DropAt(play, -10);
+            Assert.InRange(At(540, 85).GetComponent<SpriteRenderer>().color.a, 0.4f, 0.6f);
             play.Run("wait 1.5");
             Assert.True(At(580, 70).activeSelf);
             Assert.Equal(Color.white, At(540, 85).GetComponent<SpriteRenderer>().color);
