@@ -185,12 +185,13 @@ public class MapManager : MonoBehaviour
                 StartCoroutine(UnityUtil.CreatePickableShadow(pickableGo));
 
 
-                // Items that lie inside the background wall are destroyed and not counted, so
-                // _pickableTotal can end up above the loaded count.
+                // Items that lie inside the background wall are destroyed and taken off both the
+                // loaded count and the total.
                 if (UnityUtil.CheckObjectInBKWall(pickableGo) == true)
                 {
                     Destroy(pickableGo);
                     _pickableLoaded--;
+                    _pickableTotal--;
                     UnityEngine.Debug.Log("删除了场外物品");
                 }
 
@@ -267,6 +268,7 @@ public class MapManager : MonoBehaviour
                 {
                     Destroy(pickableGo);
                     _pickableLoaded--;
+                    _pickableTotal--;
                     UnityEngine.Debug.Log("删除了场外物品");
                 }
 

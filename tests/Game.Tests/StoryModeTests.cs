@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -229,6 +230,32 @@ public class StoryModeRuleTests
                 Assert.Equal(map.PickableTotal, LevelCreator.Instance.GetComponentsInChildren<Pickable>().Length);
                 Assert.Equal("c" + chapter + "_above", map.mSceneAbove.sprite.name);
             }
+        }
+    }
+
+    [Fact]
+    public void AnItemInTheWallIsTakenOffTheMapsTotalSoItsLoadingEnds()
+    {
+        // One item inside the map area and one in the wall (x 0), as a level map and as a named map.
+        string item = "{\"staticId\": 1, \"x\": X, \"y\": 250, \"scale\": 1, \"throughType\": \"不贯穿\", \"pieceScoreType\": \"百分比\", \"piecesInScore\": 2}";
+        string json = "{\"background\": \"bg_c9_1\", \"easy_hard_rate\": 1.0, \"pickables\": [" + item.Replace("X", "640") + ", " + item.Replace("X", "0") + "]}";
+        string[] files = { "Level_9-1_Map.json", "Level_map_Wall.json" };
+        using (Play play = StoryModeTests.AtLevelMap())
+        {
+            StoryModeTests.StartLevel(play, 1);
+            MapManager map = MapManager.Instance;
+            foreach (string file in files) File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Maps", file), json);
+            try
+            {
+                map._levelIdAll[1] = "9-1";
+                map.LoadMapCoroutine(2);
+                play.Run("wait 1");
+                Assert.True(map.MapLoadingDone && map.PickableTotal == 1);
+                map.LoadMapCoroutine("Wall");
+                play.Run("wait 1");
+                Assert.True(map.MapLoadingDone && map.PickableTotal == 1);
+            }
+            finally { foreach (string file in files) File.Delete(Path.Combine(Application.dataPath, "Resources", "Maps", file)); }
         }
     }
 
