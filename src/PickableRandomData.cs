@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -150,28 +149,18 @@ public class PickableRandomData
         if (_selectablePrefabs == null)
             _selectablePrefabs = new List<string>();
 
-        DirectoryInfo _find = new DirectoryInfo(Application.dataPath + "/Resources/items");
-        FileInfo[] files = _find.GetFiles();
-        // Assumes each prefab has exactly one .meta file, so the cache is rebuilt only when the
-        // file count over two differs from the cached count; a change that keeps the count the
-        // same is not picked up.
-        if (_selectablePrefabs.Count != files.Length / 2)
+        // The prefabs are read through Resources, as a built player has no Resources source
+        // folder on disk to list.
+        GameObject[] prefabs = Resources.LoadAll<GameObject>("items");
+        // The cache is rebuilt only when the prefab count differs from the cached count; a change
+        // that keeps the count the same is not picked up.
+        if (_selectablePrefabs.Count != prefabs.Length)
         {
             _selectablePrefabs.Clear();
-            for (int i = 0; i < files.Length; i++)
+            for (int i = 0; i < prefabs.Length; i++)
             {
                 //遍历Prefabs文件夹，将可以作为备选的资源列出来
-                string name = files[i].Name;
-                if (name.Contains(".meta"))
-                    continue;
-
-                int prefabIndex = name.IndexOf(".prefab");
-                if (prefabIndex < 0)
-                    continue;
-
-                // Keeps the name before ".prefab", e.g. "Coin.prefab" becomes "Coin".
-                name = name.Substring(0, prefabIndex);
-                _selectablePrefabs.Add(name);
+                _selectablePrefabs.Add(prefabs[i].name);
             }
         }
     }
