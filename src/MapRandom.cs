@@ -352,13 +352,18 @@ public class MapRandom : MonoBehaviour
     //返回最大分值
     int GetScoreOrder()
     {
-        // This is the same list object as dataList, so sorting reorders dataList in place and no
-        // longer matches the order of rateList.
+        // This is the same list object as dataList, so sorting reorders dataList in place;
+        // rateList is then rebuilt in the new order, as GetRandomIndex needs them aligned.
         List<Pickable> sortList = dataList;
         sortList.Sort((Pickable a, Pickable b) =>
         {
             return a._pickableData._scoreMax.CompareTo(b._pickableData._scoreMax);
         });
+        rateList.Clear();
+        for (int i = 0; i < sortList.Count; i++)
+        {
+            rateList.Add(sortList[i]._pickableData._rate + (i > 0 ? rateList[i - 1] : 0));
+        }
 
         // The sort is ascending, so the last entry holds the largest _scoreMax. An empty list
         // throws here.
@@ -562,7 +567,7 @@ public class MapRandom : MonoBehaviour
             {
                 //地图底层
                 MapManager.Instance.mSceneAbove.sprite = MapManager.Instance.mChapterDisplayDatas[i].mAbove;
-                MapManager.Instance.mSceneBelow.sprite = (Instantiate(MapManager.Instance.mChapterDisplayDatas[i].mBelow) as Sprite);
+                MapManager.Instance.mSceneBelow.sprite = MapManager.Instance.mChapterDisplayDatas[i].mBelow;
                 //地图边缘
                 if (MapManager.Instance.mChapterDisplayDatas[i].mBorder == null)
                 {
@@ -571,7 +576,7 @@ public class MapRandom : MonoBehaviour
                 else
                 {
                     MapManager.Instance.mSceneBorder.gameObject.SetActive(true);
-                    MapManager.Instance.mSceneBorder.sprite = (Instantiate(MapManager.Instance.mChapterDisplayDatas[i].mBorder) as Sprite);
+                    MapManager.Instance.mSceneBorder.sprite = MapManager.Instance.mChapterDisplayDatas[i].mBorder;
                 }
             }
         }
