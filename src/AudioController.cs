@@ -572,11 +572,11 @@ public class AudioController: MonoBehaviour {
             {
                 if (at != audioType)
                 {
-                    AudioSource clip = null;
-                    musicDic.TryGetValue(at, out clip);
-                    if (clip != null)
+                    AudioSource source = null;
+                    musicDic.TryGetValue(at, out source);
+                    if (source != null)
                     {
-                        clip.Stop();
+                        source.Stop();
                     }
                 }
             }
@@ -657,11 +657,11 @@ public class AudioController: MonoBehaviour {
     }
     public void StopMusic(AudioType audioType)
     {
-        AudioSource clip = null;
-        musicDic.TryGetValue(audioType, out clip);
-        if (clip != null)
+        AudioSource source = null;
+        musicDic.TryGetValue(audioType, out source);
+        if (source != null)
         {
-            clip.Stop();
+            source.Stop();
         }
     }
 

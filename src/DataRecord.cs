@@ -62,9 +62,9 @@ public class DataRecord
         return GetInt("Item" + type, 0);
     }
 
-    public static void SetItem(ItemType type, int var)
+    public static void SetItem(ItemType type, int count)
     {
-        int result = SetInt("Item" + type, var);
+        int result = SetInt("Item" + type, count);
         // Only coin changes raise CoinChangedCall; other items are written silently.
         if (type == ItemType.金币)
         {
@@ -110,12 +110,12 @@ public class DataRecord
                 }
             default:
                 {
-                    int num2 = GetItem(type) + num;
-                    if (num2 < 0)
-                        num2 = 0;
+                    int newCount = GetItem(type) + num;
+                    if (newCount < 0)
+                        newCount = 0;
 
-                    SetItem(type, num2);
-                    return num2;
+                    SetItem(type, newCount);
+                    return newCount;
                 }
         }
 

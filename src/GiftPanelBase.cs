@@ -61,8 +61,8 @@ public class GiftPanelBase : MonoBehaviour {
                 {
                     var item = this.GiftItems[ i];
 
-                 var datas1 = AtlasMap.LoadAtlasMap("Atlas", "UI");
-                    Sprite sprite = datas1.GetSprite(datas.itemDatas[i].icon);
+                 var uiAtlas = AtlasMap.LoadAtlasMap("Atlas", "UI");
+                    Sprite sprite = uiAtlas.GetSprite(datas.itemDatas[i].icon);
                     item.icon.sprite = sprite;
 
                     item.count.text = "x" + datas.itemDatas[i].count;

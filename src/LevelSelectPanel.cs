@@ -60,17 +60,17 @@ public class LevelSelectPanel : MonoBehaviour {
 
 
 
-        var size = UIManager.Instance.uiRoot.GetComponent<RectTransform>();
-        viewGrid.cellSize = new Vector2(size.rect.width, size.rect.height);
+        var rootRect = UIManager.Instance.uiRoot.GetComponent<RectTransform>();
+        viewGrid.cellSize = new Vector2(rootRect.rect.width, rootRect.rect.height);
 
-        gridTran.sizeDelta = new Vector2(size.rect.width * 4, size.rect.height);
+        gridTran.sizeDelta = new Vector2(rootRect.rect.width * 4, rootRect.rect.height);
 
-        gridTran.localPosition = new Vector3(gridTran.rect.width / 2 - size.rect.width / 2, 0, 0);
+        gridTran.localPosition = new Vector3(gridTran.rect.width / 2 - rootRect.rect.width / 2, 0, 0);
 
         // Level icons are laid out for 1280x720 and scaled to the actual root size. Example: a
         // 1920-wide root gives scaleW 1.5.
-        var scaleW = size.rect.width / 1280;
-        var scaleH = size.rect.height / 720;
+        var scaleW = rootRect.rect.width / 1280;
+        var scaleH = rootRect.rect.height / 720;
 
         levelParent.transform.localScale = new Vector3(scaleW, scaleH, 0);
 
@@ -139,10 +139,10 @@ public class LevelSelectPanel : MonoBehaviour {
 
         levelNameTxt.text = name;
 
-        var size = UIManager.Instance.uiRoot.GetComponent<RectTransform>();
+        var rootRect = UIManager.Instance.uiRoot.GetComponent<RectTransform>();
 
         this.detailObj.SetActive(true);
-        this.detailObj.transform.DOLocalMoveY(-size.rect.height / 2, 0.5f);
+        this.detailObj.transform.DOLocalMoveY(-rootRect.rect.height / 2, 0.5f);
 
         // Ten levels per chapter. Example: levels 1 to 10 give chapter 1, and level 11 gives
         // chapter 2.
@@ -171,10 +171,10 @@ public class LevelSelectPanel : MonoBehaviour {
 		if (arrowObj != null&&arrowObj.activeSelf) {
 			this.arrowObj.SetActive(false);
 		}
-        var size = transform.GetComponent<RectTransform>();
+        var panelRect = transform.GetComponent<RectTransform>();
 
         // Moves 250 below the shown position, which was half the panel height down.
-        this.detailObj.transform.DOLocalMoveY(-250 - size.rect.height / 2, 0.3f);
+        this.detailObj.transform.DOLocalMoveY(-250 - panelRect.rect.height / 2, 0.3f);
     }
 
 

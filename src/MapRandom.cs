@@ -462,7 +462,7 @@ public class MapRandom : MonoBehaviour
         limitNum = 20;
         limitX = 40;
         limitY = 16;
-        int posNum = 0;
+        int scoreTotal = 0;
         int safe = 0;
 
         do
@@ -472,10 +472,10 @@ public class MapRandom : MonoBehaviour
             int randomY = Random.Range(0, limitY);
 
             bool _isContained = false;
-            posNum = 0;
+            scoreTotal = 0;
             for (int i = 0; i < randomDataList.Count; i++)
             {
-                posNum += randomDataList[i]._pickableData._scoreMax;
+                scoreTotal += randomDataList[i]._pickableData._scoreMax;
 
                 if ((Mathf.Abs(randomX - posList[i].x) < (dataList[i]._pickableData._sizeInGrid.x / 2 + randomDataList[i]._pickableData._sizeInGrid.x / 2)
                     && (Mathf.Abs(randomY - posList[i].y) < (dataList[i]._pickableData._sizeInGrid.y / 2 + randomDataList[i]._pickableData._sizeInGrid.y / 2))) 

@@ -56,7 +56,7 @@ public class PlayerBuff : MonoBehaviour
 
         if (buffGoldHand.activeSelf)
         {
-            goldProcess.fillAmount = PlayerHook.Instance.isChangeItemDuration / (15 + timeAdd);
+            goldProcess.fillAmount = PlayerHook.Instance.changeItemDuration / (15 + timeAdd);
             if (goldProcess.fillAmount == 0)
             {
                 buffGoldHand.SetActive(false);
@@ -64,7 +64,7 @@ public class PlayerBuff : MonoBehaviour
         }
         if (buffBit.activeSelf)
         {
-            bitProcess.fillAmount = PlayerHook.Instance.isIgnoreTrashDuration / (15 + timeAdd);
+            bitProcess.fillAmount = PlayerHook.Instance.ignoreTrashDuration / (15 + timeAdd);
             if (bitProcess.fillAmount == 0)
             {
                 buffBit.SetActive(false);

@@ -171,7 +171,7 @@ public class PlayerHook : MonoBehaviour
         }
     }
 
-    public float isIgnoreTrashDuration
+    public float ignoreTrashDuration
     {
         set
         {
@@ -188,7 +188,7 @@ public class PlayerHook : MonoBehaviour
         }
     }
 
-    public float isChangeItemDuration
+    public float changeItemDuration
     {
         set
         {
@@ -241,9 +241,9 @@ public class PlayerHook : MonoBehaviour
         doubleScore = false;
         doubleScoreDuration = -1;
         isIgnoreTrash = false;
-        isIgnoreTrashDuration = -1;
+        ignoreTrashDuration = -1;
         isChangeItem = false;
-        isChangeItemDuration = -1;
+        changeItemDuration = -1;
 
         if (canvas == null)
         {
@@ -502,11 +502,11 @@ public class PlayerHook : MonoBehaviour
 
     private void ExcuteThrogh()
     {
-        if (isIgnoreTrash && isIgnoreTrashDuration > 0)
+        if (isIgnoreTrash && ignoreTrashDuration > 0)
         {
-            isIgnoreTrashDuration -= Time.fixedDeltaTime;
+            ignoreTrashDuration -= Time.fixedDeltaTime;
         }
-        else if (isIgnoreTrash && isIgnoreTrashDuration < 0)
+        else if (isIgnoreTrash && ignoreTrashDuration < 0)
         {
             isIgnoreTrash = false;
         }
@@ -546,11 +546,11 @@ public class PlayerHook : MonoBehaviour
 
     private void ExcuteChangeToGold()
     {
-        if (isChangeItem && isChangeItemDuration > 0)
+        if (isChangeItem && changeItemDuration > 0)
         {
-            isChangeItemDuration -= Time.fixedDeltaTime;
+            changeItemDuration -= Time.fixedDeltaTime;
         }
-        else if (isChangeItem && isChangeItemDuration < 0)
+        else if (isChangeItem && changeItemDuration < 0)
         {
             isChangeItem = false;
         }
@@ -742,7 +742,7 @@ public class PlayerHook : MonoBehaviour
     {
         AudioController.Instance.Play(AudioController.AudioType.yx_buff);
         isIgnoreTrash = true;
-        isIgnoreTrashDuration = time + roleConfig.ItemUp[DataRecord.GetRoleLevel(DataRecord.GetInt("RoleID", 0), -1)];
+        ignoreTrashDuration = time + roleConfig.ItemUp[DataRecord.GetRoleLevel(DataRecord.GetInt("RoleID", 0), -1)];
     }
 
     /// <summary>
@@ -780,7 +780,7 @@ public class PlayerHook : MonoBehaviour
     {
         AudioController.Instance.Play(AudioController.AudioType.yx_buff);
         isChangeItem = true;
-        isChangeItemDuration = time + roleConfig.ItemUp[DataRecord.GetRoleLevel(DataRecord.GetInt("RoleID", 0), -1)];
+        changeItemDuration = time + roleConfig.ItemUp[DataRecord.GetRoleLevel(DataRecord.GetInt("RoleID", 0), -1)];
         // If something is already held when gold-touch starts, it is changed at once and its score
         // and pull speed are taken again.
         if (catchObj != null)

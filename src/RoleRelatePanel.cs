@@ -136,10 +136,10 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
     {
         if (SpaceRoleGift == null)
             return;
-        int isSpace = DataRecord.GetRoleLevel(3, -1);
+        int spaceRoleLevel = DataRecord.GetRoleLevel(3, -1);
         PlayerLevelData level3 = ConfigManager.Instance.GetPlayerData(3);
         // Any level of zero or more means role 3 is owned, so its gift is hidden.
-        if (isSpace>=0)
+        if (spaceRoleLevel>=0)
         {
             if (SpaceRoleGift.activeSelf)
             {
@@ -458,8 +458,8 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
         if (roleProperty.grade_icon != null)
         {
             AtlasMap iconAtlas = AtlasMap.LoadAtlasMap("Atlas", "RolePick");
-            Sprite tip = iconAtlas.GetSprite(curdata.gradeIcon);
-            roleProperty.grade_icon.sprite = tip;
+            Sprite gradeSprite = iconAtlas.GetSprite(curdata.gradeIcon);
+            roleProperty.grade_icon.sprite = gradeSprite;
         }
 
         int level = 0;

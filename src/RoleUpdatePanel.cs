@@ -192,8 +192,8 @@ public class RoleUpdatePanel : MonoBehaviour
 
             }
             // The max-upgrade price is always taken from the last entry of the price table.
-            var lastpriceAry = pricAry[pricAry.Length - 1];
-            maxUpPrice.text = string.Format("{0}元", lastpriceAry.price);
+            var lastPrice = pricAry[pricAry.Length - 1];
+            maxUpPrice.text = string.Format("{0}元", lastPrice.price);
         }
         else
         {

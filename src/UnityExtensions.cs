@@ -16,12 +16,12 @@ public static class UnityExtensions
         // Objects are collected first and destroyed afterwards so the component array isn't
         // changed while it is being walked.
         List<GameObject> children = new List<GameObject>();
-        T[] btns = target.GetComponentsInChildren<T>(includeInactive);
-        for (int i = 0; i < btns.Length; ++i)
+        T[] components = target.GetComponentsInChildren<T>(includeInactive);
+        for (int i = 0; i < components.Length; ++i)
         {
             // The lookup also finds the node's own component; the node itself stays.
-            if (btns[i].transform != target)
-                children.Add(btns[i].gameObject);
+            if (components[i].transform != target)
+                children.Add(components[i].gameObject);
         }
 
         foreach (GameObject child in children)
