@@ -88,7 +88,7 @@ public class AtlasMap : MonoBehaviour
         {
             GameObject prefab = Resources.Load(path + "/" + name, typeof(GameObject)) as GameObject;
             // The cache holds this instance, not the prefab asset.
-            GameObject obj = Instantiate(prefab) as GameObject;
+            GameObject obj = Instantiate(prefab);
             AtlasMap comp = obj.GetComponent<AtlasMap>();
             if (comp.ListData == null)
             {

@@ -338,9 +338,8 @@ public class AudioController: MonoBehaviour {
                 
                 newmusic.clip = clip;
                 newmusic.playOnAwake = false;
-                bool isLoop = true;
                 // Every loaded clip loops, sound effects included.
-                newmusic.loop = isLoop;
+                newmusic.loop = true;
                 musicDic.Add((AudioType)i, newmusic);
                 Debug.Log(((AudioType)i).ToString());
             }
@@ -452,8 +451,7 @@ public class AudioController: MonoBehaviour {
 		if (audioGeneralType == AudioGeneralType.None) {
 			return null;
 		}
-		bool isMusic = false;
-		isMusic =  (audioGeneralType == AudioGeneralType.Music);
+		bool isMusic = (audioGeneralType == AudioGeneralType.Music);
         // The enable flag comes through the getters, so it is read from the saved preference on
         // every play.
         bool isPlay = isMusic ? MusicEnable : SoundEnable;

@@ -41,7 +41,7 @@ public class ChestController : MonoBehaviour {
     public void initChest (int index)
     {
         //生成箱子
-        chestObj = Instantiate(chestPrefab[index]) as GameObject;
+        chestObj = Instantiate(chestPrefab[index]);
         chestObj.transform.SetParent(transform);
         chestObj.transform.localScale = new Vector3(25,25,25);
         chestObj.transform.localPosition = startPos.localPosition;

@@ -90,8 +90,7 @@ public class ConfigManager : MonoBehaviour
     public HeroData GetHeroConfig(int id)
     {
         // An unknown id returns null here, while GetPlayerData throws for an unknown key.
-        var rtn = heroConfigDict.ContainsKey(id) ? heroConfigDict[id] : null;
-        return rtn;
+        return heroConfigDict.ContainsKey(id) ? heroConfigDict[id] : null;
     }
 
     public Dictionary<int, HeroData> GetHeroConfig()
@@ -101,8 +100,7 @@ public class ConfigManager : MonoBehaviour
 
     public List<ShopData> GetShopList()
     {
-        List<ShopData> mList = new List<ShopData>(shopConfigDict.Values);
-        return mList;
+        return new List<ShopData>(shopConfigDict.Values);
     }
 
     public GiftData GetGiftConfig(GiftType type)
@@ -527,8 +525,7 @@ public class ShopData
         {
             if (iconlistString != null)
             {
-                string[] temp = iconlistString.Split(new char[] { '|' });
-                return temp;
+                return iconlistString.Split(new char[] { '|' });
             }
             return null;
         }
@@ -583,7 +580,7 @@ public class PlayerLevelData
             {
                 if (lvprice == null)
                 {
-                    string[] updatePList = updatePrice.Split(new char[] { '|' }); ;
+                    string[] updatePList = updatePrice.Split(new char[] { '|' });
                     lvprice = new priceAndType[updatePList.Length];
                     for (int i = 0; i < updatePList.Length; i++)
                     {

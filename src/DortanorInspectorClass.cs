@@ -62,13 +62,10 @@ public class DortanorInspectorButton : DortanorInspector
     private string m_method;
     
     /// <summary>
-    /// Both values are kept as given; a null passed in stays null because the empty defaults are
-    /// overwritten at once.
+    /// Both values are kept as given; a null passed in stays null.
     /// </summary>
     public DortanorInspectorButton(string labelValue, string methodValue) : base(DortanorInspectorType.BUTTON)
     {
-        m_label = string.Empty;
-        m_method = string.Empty;
         m_label = labelValue;
         m_method = methodValue;
     }
@@ -99,7 +96,6 @@ public class DortanorInspectorLabel : DortanorInspector
     private string m_label;
     public DortanorInspectorLabel(string labelVal) : base(DortanorInspectorType.LABEL)
     {
-        m_label = string.Empty;
         m_label = labelVal;
     }
     public string label
@@ -114,7 +110,6 @@ public class DortanorInspectorTag : DortanorInspector
     private string m_tag;
     public DortanorInspectorTag(string tagValue) : base(DortanorInspectorType.TAG)
     {
-        m_tag = string.Empty;
         m_tag = tagValue;
     }
     public string tag

@@ -377,7 +377,7 @@ public class FailPanel : MonoBehaviour
         roleIndex = roleid;
         roleId = roleid;
         var data = ConfigManager.Instance.GetHeroConfig(roleid);
-        var go = Instantiate(prefabObj) as GameObject;
+        var go = Instantiate(prefabObj);
         var grid = go.GetComponent<RoleCreateGrid>();
         if (grid == null)
         {
@@ -389,7 +389,6 @@ public class FailPanel : MonoBehaviour
         go.transform.parent = curRole.transform;
         grid.CreateGridData(data);
         go.name = "role" + data.heroId;
-        roleAnim = null;
         roleAnim = go.GetComponentInChildren<Animator>();
         // The entry trigger depends on the character named in desc; the default is used for any
         // other role.

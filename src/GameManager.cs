@@ -208,7 +208,7 @@ public class GameManager : MonoBehaviour
 
         // The hero bonus is half the ScoreUp entry at the hero's level; the lookup is not
         // bounds-checked.
-        float extraScore = playerData.ScoreUp[(int)DataRecord.GetRoleLevel(DataRecord.GetInt("RoleID", 0), -1)] / 2f;
+        float extraScore = playerData.ScoreUp[DataRecord.GetRoleLevel(DataRecord.GetInt("RoleID", 0), -1)] / 2f;
 
         if (UIManager.Instance.mTutorial)
         {
@@ -219,11 +219,11 @@ public class GameManager : MonoBehaviour
         {
             // The target is rounded down to a multiple of 100. For example, 1000 * (0.8 + 0.25) =
             // 1050, which becomes 1000.
-            _mCurrLevelScoreTarget = ((int)(Convert.ToInt32(MapManager.Instance.CurrLevelScore) * (MapRandom.Instance.hardLevelRate + extraScore))) / 100 * 100;
+            _mCurrLevelScoreTarget = ((int)(MapManager.Instance.CurrLevelScore * (MapRandom.Instance.hardLevelRate + extraScore))) / 100 * 100;
         }
         else
         {
-            _mCurrLevelScoreTarget = ((int)(Convert.ToInt32(MapManager.Instance.CurrLevelScore) * (MapManager.Instance.LevelRate + extraScore))) / 100 * 100;
+            _mCurrLevelScoreTarget = ((int)(MapManager.Instance.CurrLevelScore * (MapManager.Instance.LevelRate + extraScore))) / 100 * 100;
 
         }
 
@@ -405,8 +405,6 @@ public class GameManager : MonoBehaviour
     {
         // Waits in 1-second steps; the sound and pulse play only while the remaining time is
         // between 0 and 10 and the round is not paused.
-        float temp = _mTimeLeft;
-
         isTimeAudioStarted = true;
         while (true)
         {

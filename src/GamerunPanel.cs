@@ -155,7 +155,6 @@ public class GamerunPanel : MonoBehaviour {
         // Rewinds to the start at normal speed so a chest that Init froze at frame 0 plays its
         // opening forward.
         AnimationState state = anims["Open"];
-        AnimationClip clip = state.clip;
         state.time = 0f;
         state.speed = 1f;
 
@@ -299,7 +298,6 @@ public class GamerunPanel : MonoBehaviour {
             var anims = chestAnims[i];
 
             var state = anims["Open"];
-            var clip = state.clip;
             state.time = 0f;
             state.speed = 0f;
 

@@ -183,7 +183,7 @@ public class PaymentSDK
     {
         if (Application.platform == RuntimePlatform.Android)
         {
-            return (bool)mJavaPayClass.CallStatic<bool>("haveMoreGame");
+            return mJavaPayClass.CallStatic<bool>("haveMoreGame");
         }
         return false;
     }

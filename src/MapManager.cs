@@ -169,9 +169,9 @@ public class MapManager : MonoBehaviour
                 for (int i = 0; i < idata.piecesInScore; i++)
                 {
                     if (i == 0)
-                        piecesscoreNum[i] = (int)(range[0] + ((float)oneRange * i));
+                        piecesscoreNum[i] = (int)(range[0] + (oneRange * i));
                     else
-                        piecesscoreNum[i] = (int)(range[0] + ((float)oneRange * i) + 1);
+                        piecesscoreNum[i] = (int)(range[0] + (oneRange * i) + 1);
                 }
 
                 GameObject pickableGo = UnityUtil.CreatePickable(idata.staticId, new Vector2(idata.x, idata.y), idata.scale, bthrough, piecetype, piecesscoreNum, _pickableLoaded, false);
@@ -251,9 +251,9 @@ public class MapManager : MonoBehaviour
                 for (int i = 0; i < idata.piecesInScore; i++)
                 {
                     if (i == 0)
-                        piecesscoreNum[i] = (int)(range[0] + ((float)oneRange * i));
+                        piecesscoreNum[i] = (int)(range[0] + (oneRange * i));
                     else
-                        piecesscoreNum[i] = (int)(range[0] + ((float)oneRange * i) + 1);
+                        piecesscoreNum[i] = (int)(range[0] + (oneRange * i) + 1);
                 }
 
                 GameObject pickableGo = UnityUtil.CreatePickable(idata.staticId, new Vector2(idata.x, idata.y), idata.scale, bthrough, piecetype, piecesscoreNum, _pickableLoaded);

@@ -404,7 +404,7 @@ public class MapRandom : MonoBehaviour
 
         for (int i = 0; i < randomDataList.Count; i++)
         {
-            GameObject pickableObj = Instantiate(randomDataList[i].gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject pickableObj = Instantiate(randomDataList[i].gameObject, Vector3.zero, Quaternion.identity);
             itemList.Add(pickableObj);
             pickableObj.transform.SetParent(_mapRoot);
             _mPickableLoaded++;

@@ -44,8 +44,7 @@ public class NewItemTip : MonoBehaviour
     {
         // Expects a prefab at Resources/items/<name> that has a SpriteRenderer; a missing prefab
         // or component throws here.
-        object res = Resources.Load("items/" + tip.mItemName);
-        GameObject item = res as GameObject;
+        GameObject item = Resources.Load("items/" + tip.mItemName) as GameObject;
         mItemIcon.sprite = item.GetComponent<SpriteRenderer>().sprite;
         mItemDesc.text = tip.mDescription;
     }

@@ -188,7 +188,7 @@ public class Player : MonoBehaviour
             }
         }
         GameObject playerPrefab = Resources.Load(string.Format("Players/{0}", playerPrefabPath)) as GameObject;
-        GameObject player = Instantiate(playerPrefab) as GameObject;
+        GameObject player = Instantiate(playerPrefab);
         player.transform.SetParent(transform);
         player.transform.localPosition = playerPrefab.transform.localPosition;
         player.transform.localScale = playerPrefab.transform.localScale;
@@ -197,18 +197,17 @@ public class Player : MonoBehaviour
         // car animator exists.
         yield return 0;
         GameObject carPrefab = Resources.Load(string.Format("Players/Cars/{0}", carPrefabPath)) as GameObject;
-        GameObject car = Instantiate(carPrefab) as GameObject;
+        GameObject car = Instantiate(carPrefab);
         car.transform.SetParent(transform);
         car.transform.localPosition = carPrefab.transform.localPosition;
         car.transform.localScale = carPrefab.transform.localScale;
         mMineCarAnimator = car.GetComponent<Animator>();
         yield return 0;
         GameObject hookPrefab = Resources.Load(string.Format("Players/Hooks/{0}", hookPrefabPath)) as GameObject;
-        GameObject hook = Instantiate(hookPrefab) as GameObject;       
+        GameObject hook = Instantiate(hookPrefab);       
         hook.transform.SetParent(mHookRoot.transform);
 		RectTransform rect = hook.GetComponent<RectTransform> ();
 		RectTransform rectPrefab = hookPrefab.GetComponent<RectTransform> ();
-        PlayerHook playerHook = rect.GetComponent<PlayerHook>();
 		// Copies layout from the prefab because SetParent keeps world position and does not
 		// restore the prefab's local values.
 		rect.anchoredPosition3D = rectPrefab.anchoredPosition3D;     

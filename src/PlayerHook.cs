@@ -370,11 +370,11 @@ public class PlayerHook : MonoBehaviour
             if (EventSystem.current.currentSelectedGameObject == null)
             {
                 CatchStart(true);
-                DortanorLog.Log("当前没有触摸在UI上"); ;
+                DortanorLog.Log("当前没有触摸在UI上");
             }
             else
             {
-                DortanorLog.Log("当前触摸在UI上"); ;
+                DortanorLog.Log("当前触摸在UI上");
             }
         }
     }
@@ -638,7 +638,7 @@ public class PlayerHook : MonoBehaviour
         if (objRes != null)
         {
             GameObject item = Resources.Load("items/" + objRes) as GameObject;
-            GameObject itemObj = Instantiate(item, catchPos.position, Quaternion.identity) as GameObject;
+            GameObject itemObj = Instantiate(item, catchPos.position, Quaternion.identity);
             Pickable itemPick = itemObj.GetComponent<Pickable>();
             itemPick._pickableData._scoreFinal = UnityEngine.Random.Range(itemPick._pickableData._scoreMin, itemPick._pickableData._scoreMax);
             itemPick._pickableData._goldFinal = UnityEngine.Random.Range(itemPick._pickableData._goldMin, itemPick._pickableData._goldMax);

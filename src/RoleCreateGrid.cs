@@ -30,7 +30,7 @@ public class RoleCreateGrid : MonoBehaviour
             GameObject prefab = Resources.Load("UIPrefab/UIRoles/" + role.uiPrefab, typeof(GameObject)) as GameObject;
             if (prefab != null)
             {
-                GameObject o = Instantiate(prefab) as GameObject;
+                GameObject o = Instantiate(prefab);
                 o.SetActive(true);
                 o.transform.parent = roleTrans;
                 o.transform.localScale = Vector3.one;

@@ -68,7 +68,7 @@ public class RoleCreator : MonoBehaviour
         // as hero ids for Roles and RolesTrans.
         for (int i = 0; i < hd.Count; i++)
         {
-            GameObject go = Instantiate(PrefabObj) as GameObject;
+            GameObject go = Instantiate(PrefabObj);
             RoleCreateGrid rcg = go.GetComponent<RoleCreateGrid>();
             if (rcg == null)
             {

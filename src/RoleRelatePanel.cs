@@ -462,8 +462,7 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
             roleProperty.grade_icon.sprite = gradeSprite;
         }
 
-        int level = 0;
-        level = curdata.getScorePropertyLv();
+        int level = curdata.getScorePropertyLv();
         if (roleProperty.scoreAdd != null)
         {
             SetProperty(level, roleProperty.scoreAdd.items);

@@ -298,7 +298,7 @@ public class RoleUpdatePanel : MonoBehaviour
         roleId = roleid;
         var heroconfigData = ConfigManager.Instance.GetHeroConfig(roleid);
 
-        var go = Instantiate(prefabObj) as GameObject;
+        var go = Instantiate(prefabObj);
         var cretedata = go.GetComponent<RoleCreateGrid>();
         if (cretedata == null)
             cretedata = go.AddComponent<RoleCreateGrid>();
@@ -307,7 +307,6 @@ public class RoleUpdatePanel : MonoBehaviour
         go.transform.parent = curRole.transform;
         cretedata.CreateGridData(heroconfigData);
         go.name = "role" + heroconfigData.heroId;
-        roleAnim = null;
         roleAnim = go.GetComponentInChildren<Animator>();
         int showAnim = Animator.StringToHash("xd_comeIn");
         // The entry animation is chosen by a text match on the role description; any other role

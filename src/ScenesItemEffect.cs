@@ -114,7 +114,7 @@ public class ScenesItemEffect : MonoBehaviour
             if (sprayPrefab == null)
                 DortanorLog.Error("没有喷雾器对象");
             // If sprayPrefab is missing the error is logged but Instantiate still runs with it.
-            sprayObj = Instantiate(sprayPrefab, transform.position, Quaternion.identity) as GameObject;
+            sprayObj = Instantiate(sprayPrefab, transform.position, Quaternion.identity);
             sprayObj.transform.SetParent(transform.parent);
             sprayObj.transform.SetAsLastSibling();
             sprayObj.transform.localScale = Vector3.one;
@@ -420,8 +420,7 @@ public class ScenesItemEffect : MonoBehaviour
             SpawnPool.Instance.HidePoolItemDelay(bomb, .5f);
             AudioController.Instance.Play(AudioController.AudioType.yx_boom, false, false);
             // The effect lives on the UI canvas, so the game position is converted first.
-            Vector3 pos=UIManager.transformPosition(UIManager.transfromType.从Game到UI,transform.position);
-            bomb.transform.position = pos;
+            bomb.transform.position = UIManager.transformPosition(UIManager.transfromType.从Game到UI,transform.position);
             Destroy(gameObject);
         }
     }
@@ -725,8 +724,7 @@ public class ScenesItemEffect : MonoBehaviour
     {
         GameManager.Instance.AddTime(10);
         GameObject addtimeObj = SpawnPool.Instance.ShowPoolItem(prefabType.获得时间).gameObject;
-        Vector3 addTimePos=UIManager.transformPosition(UIManager.transfromType.从Game到UI, transform.position);
-        addtimeObj.transform.position = addTimePos;
+        addtimeObj.transform.position = UIManager.transformPosition(UIManager.transfromType.从Game到UI, transform.position);
         Destroy(gameObject, 0.3f);
     }
     /// <summary>
@@ -760,8 +758,7 @@ public class ScenesItemEffect : MonoBehaviour
         }
         StartCoroutine(OnWireDestory());
         GameObject wireObj = SpawnPool.Instance.ShowPoolItem(prefabType.闪电特效).gameObject;
-        Vector3 wireObjPos = UIManager.transformPosition(UIManager.transfromType.从Game到UI, transform.position);
-        wireObj.transform.position = wireObjPos;
+        wireObj.transform.position = UIManager.transformPosition(UIManager.transfromType.从Game到UI, transform.position);
     }
 
     private IEnumerator OnWireDestory()

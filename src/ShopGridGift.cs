@@ -51,7 +51,7 @@ public class ShopGridGift : MonoBehaviour
             itemList.Add((ItemType)data.itemList[i]);
             numList.Add(data.numList[i]);
             iconList.Add(ShopPanel.instance.GetItemIcon(data.iconList[i]));
-            GameObject go = Instantiate(iconPrefab) as GameObject;
+            GameObject go = Instantiate(iconPrefab);
             go.GetComponentInChildren<Image>().sprite = iconList[i];
             go.GetComponentInChildren<Image>().SetNativeSize();
             go.GetComponentInChildren<Text>().text = "x" + numList[i];

@@ -104,9 +104,7 @@ public class ShopGridSingle : MonoBehaviour
                 GamerunPanel.instance.UpdateItemNum();
             }
             DortanorLog.Log("购买成功");
-            string curItem = "获得" + type.ToString() + " x " + num * count;
-
-            UIManager.Instance.ShowAlertTips(curItem, true);
+            UIManager.Instance.ShowAlertTips("获得" + type.ToString() + " x " + num * count, true);
         }
     }
     /// <summary>

@@ -86,7 +86,7 @@ public class ShopPanel:MonoBehaviour {
             // under transRoot[1] with PrefabObj[1].
             if (shopList[i].ItemStyleType == ShopGridStyle.single)
             {
-                go = Instantiate(PrefabObj[0]) as GameObject;
+                go = Instantiate(PrefabObj[0]);
                 go.transform.parent = transRoot[0];
 
                 ShopGridSingle sgs = go.GetComponent<ShopGridSingle>();
@@ -102,7 +102,7 @@ public class ShopPanel:MonoBehaviour {
                 if (DataRecord.GetBool("costHad" + shopList[i].id, false) && shopList[i].isOnce)
                     continue;
                 
-                go = Instantiate(PrefabObj[1]) as GameObject;
+                go = Instantiate(PrefabObj[1]);
                 go.transform.parent = transRoot[1];
                 ShopGridGift sgg = go.GetComponent<ShopGridGift>();
                 sgg.SetGridData(shopList[i]);

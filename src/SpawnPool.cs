@@ -63,7 +63,7 @@ public class SpawnPool : MonoBehaviour
             {
                 if (prefabList[i].type == type)
                 {
-                    poolItem = (Instantiate(prefabList[i].gameObject) as GameObject).GetComponent<PoolItem>();
+                    poolItem = Instantiate(prefabList[i].gameObject).GetComponent<PoolItem>();
 
                     // The name gets a running number from the count of pooled and active items.
                     poolItem.gameObject.name = type + (poolList.Count + activeList.Count).ToString();

@@ -127,7 +127,7 @@ public class UIManager : MonoBehaviour
                 return null;
             }
 
-            panel = GameObject.Instantiate(loadPanel) as GameObject;
+            panel = GameObject.Instantiate(loadPanel);
             panel.transform.SetParent(uiRoot);
             // Panels are cached by name so later shows reuse the same instance instead of loading
             // again.
