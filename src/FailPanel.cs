@@ -642,12 +642,12 @@ public class FailPanel : MonoBehaviour
 
     public void OnClickSpaceBearGift()
     {
-        UIManager.Instance.ShowPanel(SpaceBearGiftPanel._name, 1200);
+        UIManager.Instance.ShowPanel(SpaceBearGiftPanel._name, UIPanelOrder.Gift);
         SpaceBearGiftPanel.Instance.SetUp(GiftType.SpecialRole);
     }
     public void OnClickAllRoleGift()
     {
-        UIManager.Instance.ShowPanel(GiftPanel._name, 1200);
+        UIManager.Instance.ShowPanel(GiftPanel._name, UIPanelOrder.Gift);
         GiftPanel.instance.SetUp(GiftType.AllRole);
     }
 }

@@ -71,10 +71,10 @@ public class LoadingManager : MonoBehaviour
     {
         yield return MapManager.Instance.LoadMapCoroutine("Level_0-1_Random");
 
-        HeroData data = ConfigManager.Instance.GetHeroConfig(3);
+        HeroData data = ConfigManager.Instance.GetHeroConfig(UIManager.TutorialRoleId);
         // The tutorial always uses hero 3 and saves that choice, so GameManager reads hero 3 as
         // well.
-        DataRecord.SetInt("RoleID", 3);
+        DataRecord.SetInt("RoleID", UIManager.TutorialRoleId);
         yield return Player.Instance.LoadPlayerCoroutine(data.prefab, data.carPrefab, data.hookPrefab);
         OnGameLoaded();
     }

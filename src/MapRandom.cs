@@ -214,8 +214,8 @@ public class MapRandom : MonoBehaviour
         // treasureUpNum - 1], e.g. 15..19 with the defaults.
         limitScore = Random.Range(2000, 3000);
         limitNum = Random.Range(treasureDownNum, treasureUpNum);
-        limitX = 40;
-        limitY = 16;
+        limitX = MapGrid._mapWidth;
+        limitY = MapGrid._mapHeight;
         int scoreTotal = 0;
         do
         {
@@ -410,7 +410,7 @@ public class MapRandom : MonoBehaviour
             _mPickableLoaded++;
 
             // Grid cells are 32 local units apart; cell (10, 4) lands at (320, 128).
-            pickableObj.transform.localPosition = new Vector3(posList[i].x * 32, posList[i].y * 32, 0);
+            pickableObj.transform.localPosition = new Vector3(posList[i].x * MapGrid._pixelsToGrid, posList[i].y * MapGrid._pixelsToGrid, 0);
 
             pickableObj.name = randomDataList[i].gameObject.name;
             if (randomDataList[i]._pickableData != null && !isRefresh)
@@ -460,8 +460,8 @@ public class MapRandom : MonoBehaviour
         posList.Clear();
         randomDataList.Clear();
         limitNum = 20;
-        limitX = 40;
-        limitY = 16;
+        limitX = MapGrid._mapWidth;
+        limitY = MapGrid._mapHeight;
         int scoreTotal = 0;
         int safe = 0;
 

@@ -29,7 +29,7 @@ public class Pickable : MonoBehaviour {
 
 	public Vector2 SizeInPixel {
 		get {
-			return _pickableData._sizeInGrid * 32;
+			return _pickableData._sizeInGrid * MapGrid._pixelsToGrid;
 		}
 	}
 

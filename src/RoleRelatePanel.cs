@@ -335,9 +335,9 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
             animators[roleIndex - 1].SetTrigger(comeinFirst[roleIndex - 1]);
             // The role voice uses audio type 30 plus the role id and is not restarted while it
             // already plays.
-            if (!AudioController.Instance.IsPlaying((AudioController.AudioType)(30 + roleIndex)))
+            if (!AudioController.Instance.IsPlaying(AudioController.AudioType.SoundRoleStart + roleIndex))
             {
-                AudioController.Instance.Play((AudioController.AudioType)(30 + roleIndex), true, true);
+                AudioController.Instance.Play(AudioController.AudioType.SoundRoleStart + roleIndex, true, true);
             }
         }
     }
@@ -729,17 +729,17 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
     }
     public void OnClickFirstPayGift()
     {
-        UIManager.Instance.ShowPanel(FirstGiftPanel._name, 1200);
+        UIManager.Instance.ShowPanel(FirstGiftPanel._name, UIPanelOrder.Gift);
         FirstGiftPanel.Instance.SetUp(GiftType.FirstPay);
     }
     public void OnClickAllRoleGift()
     {
-        UIManager.Instance.ShowPanel(GiftPanel._name, 1200);
+        UIManager.Instance.ShowPanel(GiftPanel._name, UIPanelOrder.Gift);
         GiftPanel.instance.SetUp(GiftType.AllRole);
     }
     public void OnClickSpaceBearGift()
     {
-        UIManager.Instance.ShowPanel(SpaceBearGiftPanel._name, 1200);
+        UIManager.Instance.ShowPanel(SpaceBearGiftPanel._name, UIPanelOrder.Gift);
         SpaceBearGiftPanel.Instance.SetUp(GiftType.SpecialRole);
     }
 

@@ -61,7 +61,7 @@ public class ScenesItemEffect : MonoBehaviour
         {
             // The list is indexed by (int)scenesItemType, so it is padded with 无 up to 14 entries;
             // an enum value of 14 or more would still index past the end.
-            int maxtype = 14;
+            int maxtype = (int)scenesItemType.Max_Cnt;
             if (mInteractionList.Count < maxtype)
             {
                 int missing = maxtype - mInteractionList.Count;
@@ -321,7 +321,7 @@ public class ScenesItemEffect : MonoBehaviour
             ScenesItemEffect ste = item.GetComponent<ScenesItemEffect>();
             // bombRange is in grid cells of 32 local units; the default 10 gives a 320 unit
             // radius.
-            if (item.gameObject.GetComponent<Pickable>() != null && Vector3.Distance(item.localPosition, transform.localPosition) < bombRange * 32)
+            if (item.gameObject.GetComponent<Pickable>() != null && Vector3.Distance(item.localPosition, transform.localPosition) < bombRange * MapGrid._pixelsToGrid)
             {
                 if (item == transform || item == transform.parent)
                     continue;
@@ -482,7 +482,7 @@ public class ScenesItemEffect : MonoBehaviour
     /// </summary>
     private void OnMove()
     {
-        if (moveData.moveType == 0 || !moveData.autoMove || isCatched)
+        if (moveData.moveType == moveDerection.无 || !moveData.autoMove || isCatched)
             return;
         // A gear whose bounce count reaches zero removes itself; moveLimit drops by one at each
         // turn.
@@ -744,13 +744,13 @@ public class ScenesItemEffect : MonoBehaviour
             // summed heights, in 32 unit cells.
             if (Mathf.Abs(childList[i].gameObject.transform.localPosition.y -
                                  transform.localPosition.y) < (pa._pickableData._sizeInGrid.y +
-                                                               childList[i]._pickableData._sizeInGrid.y) * 32 / 2 && wireDerection == moveDerection.横向)
+                                                               childList[i]._pickableData._sizeInGrid.y) * MapGrid._pixelsToGrid / 2 && wireDerection == moveDerection.横向)
             {
                 effectObjList.Add(childList[i].gameObject);
             }
             else if (Mathf.Abs(childList[i].gameObject.transform.localPosition.x -
                                 transform.localPosition.x) < (pa._pickableData._sizeInGrid.x +
-                                                              childList[i]._pickableData._sizeInGrid.x) * 32 / 2 && wireDerection == moveDerection.纵向)
+                                                              childList[i]._pickableData._sizeInGrid.x) * MapGrid._pixelsToGrid / 2 && wireDerection == moveDerection.纵向)
             {
                 effectObjList.Add(childList[i].gameObject);
             }

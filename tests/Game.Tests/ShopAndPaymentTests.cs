@@ -168,7 +168,7 @@ public class ShopAndPaymentTests
             {
                 AndroidJavaObject.AnswerPaidForTests = true;
                 play.Run("click FirstGiftPanel.OnClickBuy", "wait 0.1");
-                UIManager.Instance.ShowPanel(SpaceBearGiftPanel._name, 1200);
+                UIManager.Instance.ShowPanel(SpaceBearGiftPanel._name, UIPanelOrder.Gift);
                 SpaceBearGiftPanel.Instance.SetUp(GiftType.SpecialRole);
                 Assert.Equal("icon_role3max", Play.Panel("SpaceBearGiftPanel").transform.FindChild("Items/Slot2/Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
                 play.Run("click SpaceBearGiftPanel.OnClickBuy", "wait 0.1");

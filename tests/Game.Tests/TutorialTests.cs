@@ -22,7 +22,7 @@ public class TutorialTests
         using (Play play = AtFirstStop())
         {
             Assert.True(UIManager.Instance.mTutorial);
-            Assert.Equal(3, DataRecord.GetInt("RoleID"));
+            Assert.Equal(UIManager.TutorialRoleId, DataRecord.GetInt("RoleID"));
             Assert.Equal(4, MapManager.Instance.PickableTotal);
             Assert.Contains("Score: \"0 / 2900\"", play.Run("show"));
             Assert.Equal("点击屏幕，抓住大石头", TutorialText());
@@ -55,7 +55,7 @@ public class TutorialTests
             Assert.True(Play.Shown("RolePanel"));
             Assert.True(RoleRelatePanel.Instance.blcakCover.activeSelf);
             Assert.Equal(1, DataRecord.GetInt("RoleID"));
-            Assert.Equal(-1, DataRecord.GetRoleLevel(3));
+            Assert.Equal(-1, DataRecord.GetRoleLevel(UIManager.TutorialRoleId));
 
             play.Run("click RolePanel.OnClickStartGame", "wait 1");
             Assert.True(LevelSelectPanel.Instance.fingerItem.activeSelf);
