@@ -48,7 +48,6 @@ namespace UnityEngine
             Time.Reset();
             Input.Clear();
             Application.loadedLevelName = "";
-            Application.loadedLevel = 0;
             Resources.ClearCache();
             PlayerPrefs.Clear();
             DG.Tweening.DOTween.KillAll();
@@ -65,7 +64,6 @@ namespace UnityEngine
             foreach (GameObject go in roots.ToArray())
                 if (!go.dontDestroy) DestroyNow(go);
             Application.loadedLevelName = name;
-            Application.loadedLevel = index;
             Build(scenes[index].Value);
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (!b.destroyed && b.go.activeInHierarchy) Call(b, "OnLevelWasLoaded", index);
@@ -365,7 +363,7 @@ namespace UnityEngine
             coroutines.Remove(co);
             // As in Unity, a coroutine waiting on this one resumes in the same frame it ends.
             foreach (Coroutine w in coroutines.ToArray())
-                if (w.waiting == (object)co && !w.done && !w.stopped && !w.owner.destroyed && w.owner.go.activeInHierarchy) Advance(w);
+                if (w.waiting == co && !w.done && !w.stopped && !w.owner.destroyed && w.owner.go.activeInHierarchy) Advance(w);
         }
 
         static void RunCoroutines(bool endOfFrame)

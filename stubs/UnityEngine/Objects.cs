@@ -43,10 +43,8 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            T copy = (T)Cloner.Clone(original, null, position, rotation);
-            return copy;
+            return (T)Cloner.Clone(original, null, position, rotation);
         }
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
     }
 
     public sealed class GameObject : Object
@@ -58,10 +56,8 @@ namespace UnityEngine
         internal bool isAsset;
         public int layer;
         public bool isStatic;
-        public string tag = "Untagged";
         Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, typeof(Transform)) { }
         internal GameObject(string name, bool asset, Type transformType)
         {
@@ -192,9 +188,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponentInChildren<T>() { return transform.FindInChildren<T>(false); }
         public T GetComponentInParent<T>()
         {
@@ -224,7 +218,6 @@ namespace UnityEngine
             T[] all = GetComponentsInChildren<T>(inactive);
             return all.Length > 0 ? all[0] : default(T);
         }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

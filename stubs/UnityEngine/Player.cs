@@ -64,7 +64,6 @@ namespace UnityEngine
         /// <summary>The folder holding Resources/: the program's own folder, where the build copies it.</summary>
         public static string dataPath = AppContext.BaseDirectory;
         public static string loadedLevelName { get; internal set; }
-        public static int loadedLevel { get; internal set; }
         public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.LoadLevelAsync(levelName); }
     }
 

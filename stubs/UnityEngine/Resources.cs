@@ -298,7 +298,7 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(src.name, false, src.transform.GetType());
             go.activeSelf_ = src.activeSelf_;
-            go.layer = src.layer; go.isStatic = src.isStatic; go.tag = src.tag;
+            go.layer = src.layer; go.isStatic = src.isStatic;
             map[src] = go;
             map[src.transform] = go.transform;
             CopyTransform(src.transform, go.transform);

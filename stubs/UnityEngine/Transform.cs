@@ -129,12 +129,12 @@ namespace UnityEngine
         public Vector2 offsetMin
         {
             get { return new Vector2(localPosition.x - sizeDelta.x / 2, localPosition.y - sizeDelta.y / 2); }
-            set { Vector2 max = offsetMax; SetEdges(value, max); }
+            set { SetEdges(value, offsetMax); }
         }
         public Vector2 offsetMax
         {
             get { return new Vector2(localPosition.x + sizeDelta.x / 2, localPosition.y + sizeDelta.y / 2); }
-            set { Vector2 min = offsetMin; SetEdges(min, value); }
+            set { SetEdges(offsetMin, value); }
         }
         void SetEdges(Vector2 min, Vector2 max)
         {
