@@ -184,12 +184,12 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
 
             num = DataRecord.GetRoleLevel(roleId, -1);
         }
-        GameObject updateTip = UpdateTip.transform.parent.gameObject;
+        GameObject updateTipObj = UpdateTip.transform.parent.gameObject;
         // A level below zero means the role is not owned; the -1 default of GetRoleLevel is what
         // marks an unbought role everywhere in this panel.
         if (num < 0)
         {
-            updateTip.transform.parent.gameObject.SetActive(false);
+            updateTipObj.transform.parent.gameObject.SetActive(false);
             if (!BuyBtn.activeSelf)
             {
                 BuyBtn.SetActive(true);
@@ -215,25 +215,25 @@ public class RoleRelatePanel : MonoBehaviour, IBeginDragHandler,IDragHandler,IEn
             {
                 BuyBtn.SetActive(false);
             }
-            updateTip.transform.parent.gameObject.SetActive(true);
+            updateTipObj.transform.parent.gameObject.SetActive(true);
         }
         // With num as the current level, num+1 levels are used, so at the last level the button
         // reads as view only and the remaining-upgrades tip is hidden; e.g. maxlevel 5 and num 4
         // returns here, while num 2 shows "2" below.
         if (curdata.maxlevel <= num+1)
         {
-            if (updateTip.activeSelf)
+            if (updateTipObj.activeSelf)
             {
-                updateTip.SetActive(false);
+                updateTipObj.SetActive(false);
             }
             updateLab.text = "查看";
             return;
         }
         else
         {
-            if (!updateTip.activeSelf)
+            if (!updateTipObj.activeSelf)
             {
-                updateTip.SetActive(true);
+                updateTipObj.SetActive(true);
             }
             updateLab.text = "升级";
         }
